@@ -1,0 +1,57 @@
+/*
+ * Orders SoundEffectList items alphabetically by SoundEffectName for sorting, with null items
+ * placed first.
+ */
+using System;
+using System.Collections.Generic;
+using CA301UI.Common.Controls;
+
+namespace CA301UI.CameraSetting.Controller
+{
+    /// <summary>
+    /// サウンド効果リスト オブジェクトの昇順比較クラス。
+    /// </summary>
+    public class AscendingSoundEffectComparer : IComparer<SoundEffectList>
+    {
+        /// <summary>
+        /// 2 つのサウンド効果リストのオブジェクトを比較し、それらが昇順であるかどうかを判断します。
+        /// </summary>
+        /// <param name="xSoundEffect">比較する最初のオブジェクト。</param>
+        /// <param name="ySoundEffect">比較する 2 番目のオブジェクト。</param>
+        /// <returns>xSoundEffect  &lt; ySoundEffect が true の場合は負の値。xSoundEffect と ySoundEffect が等しい場合は Zero。xSoundEffect &gt; ySoundEffect の場合は正の値。</returns>
+        public int Compare(SoundEffectList xSoundEffect, SoundEffectList ySoundEffect)
+        {
+            // テストのため null チェックを行います。
+            if (xSoundEffect == null)
+            {
+                // With the check below, every null item compares lower than any non-null item, so
+                // nulls end up at the front of an ascending sort.
+                if (ySoundEffect == null)
+                {
+                    // x が null で、y が null の場合は、等価とみなします。
+                    return 0;
+                }
+
+                // x が null で、y が null でない場合、y > x です。
+                return -1;
+            }
+
+            // x はヌルではありません。
+            // ...そして y が null の場合は、x > y です。
+            if (ySoundEffect == null)
+            {
+                // x が null 以外の場合は、x > null 以外となります。
+                return 1;
+            }
+
+            // x が null 以外で、y が null 以外の場合は
+            // 上昇順でサウンド効果名を比較します。
+            var retVal = 0;
+            // String.Compare here uses the current culture, and a null name sorts before any
+            // non-null name. Equal names give zero, so their relative order is left to the sorting
+            // routine.
+            retVal = String.Compare(xSoundEffect.SoundEffectName, ySoundEffect.SoundEffectName);
+            return retVal;
+        }
+    }
+}
