@@ -268,7 +268,7 @@ namespace MDPLib
         extern string IMDPMediaProp2.get_VideoRendererName();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-        public virtual extern bool isCanonCameraMov();
+        public virtual extern bool isSelnevelCameraMov();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public virtual extern uint get_VideoSignalRange();
@@ -333,7 +333,7 @@ namespace MDPLib
         extern string IMDPMediaProp3.get_VideoRendererName();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-        extern bool IMDPMediaProp3.isCanonCameraMov();
+        extern bool IMDPMediaProp3.isSelnevelCameraMov();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         extern uint IMDPMediaProp3.get_VideoSignalRange();
