@@ -113,7 +113,7 @@ namespace LIPLNameSpace
 		public liplError CheckNonTHMMov(string path, ref bool isDirect)
 		{
 			liplError err = new liplError();
-			ExifData data = ReadMovie(File.ReadAllBytes(path));
+			ExifData data = ReadMovie(path);
 			if (data == null)
 			{
 				err.SetError(liplErrorComponentID.MEAB, liplErrorID.INTERNAL_ERROR);
@@ -126,7 +126,7 @@ namespace LIPLNameSpace
 		public liplError GetMovType(string path, ulong movieSize, ref FileCategory category, ref MovieEditType editType)
 		{
 			liplError err = new liplError();
-			byte[] bytes = File.ReadAllBytes(path);
+			byte[] bytes = ReadHead(path);
 			ExifData data;
 			if (IsJpeg(bytes))
 			{
@@ -140,7 +140,7 @@ namespace LIPLNameSpace
 				category = FileCategory.FILE_CATEGORY_COMMON_AVC;
 				editType = MovieEditType.MovieEditTypeNormal;
 			}
-			else if ((data = ReadMovie(bytes)) != null)
+			else if ((data = ReadMovie(path)) != null)
 			{
 				category = data.IsProtected ? FileCategory.FILE_CATEGORY_PROT_MP4MOV : FileCategory.FILE_CATEGORY_COMMON_MP4MOV;
 				editType = data.EditCount > 1 ? MovieEditType.MovieEditTypeType1 : MovieEditType.MovieEditTypeNormal;
@@ -155,7 +155,7 @@ namespace LIPLNameSpace
 		public liplError CheckPrivateMov(string path, ref bool isPrivate)
 		{
 			liplError err = new liplError();
-			ExifData data = ReadMovie(File.ReadAllBytes(path));
+			ExifData data = ReadMovie(path);
 			if (data == null)
 			{
 				err.SetError(liplErrorComponentID.MEAB, liplErrorID.INTERNAL_ERROR);
@@ -171,8 +171,15 @@ namespace LIPLNameSpace
 			ExifData data = null;
 			try
 			{
-				byte[] bytes = File.ReadAllBytes(path);
-				data = IsJpeg(bytes) ? ReadJpeg(bytes, 0, bytes.Length) : ReadMovie(bytes);
+				if (IsJpeg(ReadHead(path)))
+				{
+					byte[] bytes = File.ReadAllBytes(path);
+					data = ReadJpeg(bytes, 0, bytes.Length);
+				}
+				else
+				{
+					data = ReadMovie(path);
+				}
 				if (data != null && !data.IsMovie)
 				{
 					// A THM stands for the movie of the same name beside it.
@@ -204,6 +211,14 @@ namespace LIPLNameSpace
 			exifData = null;
 		}
 
+		private static byte[] ReadHead(string path)
+		{
+			using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+			{
+				return ReadAt(fs, 0, (int)Math.Min(fs.Length, 189));
+			}
+		}
+
 		private static bool IsJpeg(byte[] b)
 		{
 			return b.Length > 3 && b[0] == 0xFF && b[1] == 0xD8 && b[2] == 0xFF;
@@ -220,61 +235,76 @@ namespace LIPLNameSpace
 				{
 					continue;
 				}
-				byte[] bytes = File.ReadAllBytes(file);
 				if (ext == ".avi")
 				{
-					return ReadAvi(bytes);
+					return ReadAvi(file);
 				}
 				if (ext == ".mov" || ext == ".mp4")
 				{
-					return ReadMovie(bytes);
+					return ReadMovie(file);
 				}
 			}
 			return null;
 		}
 
 		// ---------------------------------------------------------------------
-		// MOV / MP4 atoms.
+		// MOV / MP4 atoms (read from the file, the media data is skipped).
 		// ---------------------------------------------------------------------
-		private static ExifData ReadMovie(byte[] b)
+		private static ExifData ReadMovie(string path)
 		{
-			ExifData data = new ExifData();
-			data.IsMovie = true;
-			data.RotationAngle = 1;
-			bool hasMovie = false;
-			if (!ReadAtoms(b, 0, b.Length, data, ref hasMovie) || !hasMovie)
+			using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
 			{
-				return null;
-			}
-			data.IsValidData = true;
-			if (data.ThmSize > 0)
-			{
-				ExifData thm = ReadJpeg(b, (int)data.ThmOffset, (int)data.ThmSize);
-				if (thm != null)
+				ExifData data = new ExifData();
+				data.IsMovie = true;
+				data.RotationAngle = 1;
+				bool hasMovie = false;
+				if (!ReadAtoms(fs, 0, fs.Length, data, ref hasMovie) || !hasMovie)
 				{
-					data.RotationAngle = thm.RotationAngle;
-					if (!data.IsCaptureDate && thm.IsCaptureDate)
-					{
-						data.IsCaptureDate = true;
-						data.CaptureDate = thm.CaptureDate;
-					}
-					SetViewArea(data, thm.Width, thm.Height);
+					return null;
 				}
+				data.IsValidData = true;
+				if (data.ThmSize > 0)
+				{
+					ExifData thm = ReadJpeg(ReadAt(fs, data.ThmOffset, (int)data.ThmSize), 0, (int)data.ThmSize);
+					if (thm != null)
+					{
+						data.RotationAngle = thm.RotationAngle;
+						if (!data.IsCaptureDate && thm.IsCaptureDate)
+						{
+							data.IsCaptureDate = true;
+							data.CaptureDate = thm.CaptureDate;
+						}
+						SetViewArea(data, thm.Width, thm.Height);
+					}
+				}
+				return data;
 			}
-			return data;
 		}
 
-		private static bool ReadAtoms(byte[] b, long start, long end, ExifData data, ref bool hasMovie)
+		private static byte[] ReadAt(FileStream fs, long pos, int count)
+		{
+			byte[] b = new byte[count];
+			fs.Position = pos;
+			int done = 0, read;
+			while (done < count && (read = fs.Read(b, done, count - done)) > 0)
+			{
+				done += read;
+			}
+			return b;
+		}
+
+		private static bool ReadAtoms(FileStream fs, long start, long end, ExifData data, ref bool hasMovie)
 		{
 			long pos = start;
 			while (pos + 8 <= end)
 			{
-				long size = BigEndian(b, pos, 4);
-				string type = Encoding.ASCII.GetString(b, (int)pos + 4, 4);
+				byte[] h = ReadAt(fs, pos, 16);
+				long size = BigEndian(h, 0, 4);
+				string type = Encoding.ASCII.GetString(h, 4, 4);
 				long header = 8;
 				if (size == 1)
 				{
-					size = BigEndian(b, pos + 8, 8);
+					size = BigEndian(h, 8, 8);
 					header = 16;
 				}
 				else if (size == 0)
@@ -286,19 +316,21 @@ namespace LIPLNameSpace
 					return false;
 				}
 				long body = pos + header;
+				long bodySize = size - header;
 				switch (type)
 				{
 					case "moov": case "trak": case "mdia": case "minf": case "stbl": case "udta": case "edts":
-						if (!ReadAtoms(b, body, pos + size, data, ref hasMovie))
+						if (!ReadAtoms(fs, body, pos + size, data, ref hasMovie))
 						{
 							return false;
 						}
 						break;
 					case "mvhd":
-						bool v1 = b[body] == 1;
-						long created = BigEndian(b, body + 4, v1 ? 8 : 4);
-						long timeScale = BigEndian(b, body + (v1 ? 20 : 12), 4);
-						long duration = BigEndian(b, body + (v1 ? 24 : 16), v1 ? 8 : 4);
+						byte[] mvhd = ReadAt(fs, body, 32);
+						bool v1 = mvhd[0] == 1;
+						long created = BigEndian(mvhd, 4, v1 ? 8 : 4);
+						long timeScale = BigEndian(mvhd, v1 ? 20 : 12, 4);
+						long duration = BigEndian(mvhd, v1 ? 24 : 16, v1 ? 8 : 4);
 						if (created != 0)
 						{
 							data.IsCaptureDate = true;
@@ -308,15 +340,16 @@ namespace LIPLNameSpace
 						hasMovie = true;
 						break;
 					case "tkhd":
-						long wh = body + (b[body] == 1 ? 88 : 76);
-						if (data.Width == 0 && wh + 8 <= pos + size)
+						byte[] tkhd = ReadAt(fs, body, (int)Math.Min(bodySize, 96));
+						int wh = tkhd[0] == 1 ? 88 : 76;
+						if (data.Width == 0 && wh + 8 <= bodySize)
 						{
-							data.Width = (int)(BigEndian(b, wh, 4) >> 16);
-							data.Height = (int)(BigEndian(b, wh + 4, 4) >> 16);
+							data.Width = (int)(BigEndian(tkhd, wh, 4) >> 16);
+							data.Height = (int)(BigEndian(tkhd, wh + 4, 4) >> 16);
 						}
 						break;
 					case "elst":
-						data.EditCount = (int)BigEndian(b, body + 4, 4);
+						data.EditCount = (int)BigEndian(ReadAt(fs, body, 8), 4, 4);
 						break;
 					case "sinf":
 						data.IsProtected = true;
@@ -326,7 +359,8 @@ namespace LIPLNameSpace
 					default:
 						// A thumbnail picture stored in an atom of its own (after a 16-byte id in a uuid atom).
 						long jpeg = type == "uuid" ? body + 16 : body;
-						if (data.ThmSize == 0 && jpeg + 3 < pos + size && b[jpeg] == 0xFF && b[jpeg + 1] == 0xD8 && b[jpeg + 2] == 0xFF)
+						byte[] soi = ReadAt(fs, jpeg, 3);
+						if (data.ThmSize == 0 && jpeg + 3 < pos + size && soi[0] == 0xFF && soi[1] == 0xD8 && soi[2] == 0xFF)
 						{
 							data.ThmOffset = jpeg;
 							data.ThmSize = pos + size - jpeg;
@@ -351,8 +385,13 @@ namespace LIPLNameSpace
 		// ---------------------------------------------------------------------
 		// AVI header (RIFF AVI / LIST hdrl / avih).
 		// ---------------------------------------------------------------------
-		private static ExifData ReadAvi(byte[] b)
+		private static ExifData ReadAvi(string path)
 		{
+			byte[] b;
+			using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+			{
+				b = ReadAt(fs, 0, (int)Math.Min(fs.Length, 4096));
+			}
 			if (b.Length < 88 || Encoding.ASCII.GetString(b, 0, 4) != "RIFF" || Encoding.ASCII.GetString(b, 8, 4) != "AVI ")
 			{
 				return null;
