@@ -3316,6 +3316,9 @@ namespace MovieUploaderForYouTube
 				
 				// Call the thread.
 				m_thredUploadDelegate = new ThredMethodDelegate(thredUpload);
+				// The dialog's handle is made first, so that the thread's calls to it wait for its
+				// ShowDialog below even when the upload ends at once.
+				IntPtr progressHandle = m_progressDlg.Handle;
 				// thredUpload runs on a thread-pool thread; when it ends, UploadResultCallBack
 				// runs there and ends the progress dialog, whose modal ShowDialog below is
 				// waiting.

@@ -145,7 +145,7 @@ namespace ActionServiceFramework
 			try
 			{
 				// The service folder stands for the server: not reachable, no network.
-				Directory.CreateDirectory(Path.Combine(ASF.UploadFolder, id));
+				Directory.CreateDirectory(ASF.UploadFolder);
 			}
 			catch
 			{
@@ -198,8 +198,7 @@ namespace ActionServiceFramework
 				err.SetError(ServiceComponentID.COMP_YOUTUBE, BaseYouTubeErrorID.UPLOAD_ERROR);
 				return err;
 			}
-			string folder = Path.Combine(ASF.UploadFolder, m_account.ID);
-			string dest = Path.Combine(folder, Path.GetFileName(executeObject.FilePath));
+			string dest = Path.Combine(ASF.UploadFolder, Path.GetFileName(executeObject.FilePath));
 			bool cancel = false;
 			using (FileStream src = new FileStream(executeObject.FilePath, FileMode.Open, FileAccess.Read))
 			using (FileStream dst = new FileStream(dest, FileMode.Create, FileAccess.Write))

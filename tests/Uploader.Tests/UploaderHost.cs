@@ -118,8 +118,9 @@ namespace Uploader.Tests
 			form.Invoke((Action)(() =>
 			{
 				int dot = path.LastIndexOf('.');
-				object owner = Resolve(form, path.Substring(0, dot));
-				owner.GetType().GetProperty(path.Substring(dot + 1)).SetValue(owner, value, null);
+				object owner = dot < 0 ? form : Resolve(form, path.Substring(0, dot));
+				PropertyInfo p = owner.GetType().GetProperty(path.Substring(dot + 1));
+				p.SetValue(owner, Convert(form, value, p.PropertyType), null);
 			}));
 		}
 
@@ -160,7 +161,7 @@ namespace Uploader.Tests
 		{
 			for (int i = 0; i < 20; i++)
 			{
-				Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
+				Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
 				if (form == null)
 				{
 					return;
