@@ -36,14 +36,14 @@ namespace Uploader.Tests
 		internal static void SignIn(UploaderHost host, string id, bool save)
 		{
 			host.App.Click(MAIN, "uploadBtn");
-			Assert.True(host.App.WaitForm("LoginDialog"));
+			Assert.True(host.App.WaitForm("LoginDialog"), "login " + host.App.Forms());
 			// An empty id can't sign in.
 			Assert.Equal("False", host.App.Get("LoginDialog", "button_Login.Enabled"));
 			host.App.Set("LoginDialog", "textBox_ID.Text", id);
 			host.App.Set("LoginDialog", "textBox_Pass.Text", "secret");
 			host.App.Set("LoginDialog", "checkBox_Save.Checked", save);
 			host.App.Click("LoginDialog", "button_Login");
-			Assert.True(host.App.WaitForm("ConsentDialog"));
+			Assert.True(host.App.WaitForm("ConsentDialog"), "consent " + host.App.Forms());
 		}
 
 		[Fact]
@@ -149,14 +149,15 @@ namespace Uploader.Tests
 					Add(host, movies);
 					SignIn(host, "alice", true);
 					host.App.Click("ConsentDialog", "button_Cancel");
+					Assert.True(host.App.WaitClosed("ConsentDialog"), "closed " + host.App.Forms());
 					host.App.CloseAll();
-					Assert.True(host.WaitExit());
+					Assert.True(host.WaitExit(), host.App.Forms() + host.App.Error);
 				}
 				using (UploaderHost host = Start())
 				{
 					Add(host, movies);
 					host.App.Click(MAIN, "uploadBtn");
-					Assert.True(host.App.WaitForm("LoginDialog"));
+					Assert.True(host.App.WaitForm("LoginDialog"), "login again " + host.App.Forms());
 					Assert.Equal("alice", host.App.Get("LoginDialog", "textBox_ID.Text"));
 					Assert.Equal("secret", host.App.Get("LoginDialog", "textBox_Pass.Text"));
 					Assert.Equal("True", host.App.Get("LoginDialog", "checkBox_Save.Checked"));

@@ -100,6 +100,20 @@ namespace Uploader.Tests
 			return false;
 		}
 
+		/// <summary>Waits until no visible form of the type is open.</summary>
+		public bool WaitClosed(string type, int ms = 20000)
+		{
+			for (int waited = 0; waited < ms; waited += 100)
+			{
+				if (Find(type) == null)
+				{
+					return true;
+				}
+				Thread.Sleep(100);
+			}
+			return false;
+		}
+
 		/// <summary>Reads a member path on the form, e.g. "m_uploadData.DataAry[0].Title".</summary>
 		public string Get(string type, string path)
 		{
@@ -175,6 +189,11 @@ namespace Uploader.Tests
 				}
 				Thread.Sleep(200);
 			}
+		}
+
+		public string Forms()
+		{
+			return string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Visible + ":" + f.IsDisposed));
 		}
 
 		private static Form Find(string type)
