@@ -73,13 +73,13 @@ namespace LIPLNameSpace
 
 		public static liplError GetIParse(ref ILIPLParser parser)
 		{
-			liplError err = new liplError();
-			parser = s_parser;
-			if (parser == null)
+			// The uploader asks for the parser before Initialize when it starts with a boot file.
+			if (s_parser == null)
 			{
-				err.SetError(liplErrorComponentID.DLL, liplErrorID.NOT_INIT);
+				Initialize();
 			}
-			return err;
+			parser = s_parser;
+			return new liplError();
 		}
 	}
 

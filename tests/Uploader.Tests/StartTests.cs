@@ -39,6 +39,7 @@ namespace Uploader.Tests
 					Assert.True(host.App.WaitForm("MainWindow"), host.App.Error);
 					Assert.Equal("1", host.App.Get("MainWindow", "m_uploadData.DataAry.Count"));
 					Assert.Equal("MVI_0001.MOV", host.App.Get("MainWindow", "m_uploadData.DataAry[0].FileName"));
+					Assert.Equal("(00'12\")", host.App.Get("MainWindow", "m_uploadData.DataAry[0].PlayBackTime"));
 					Assert.Equal("False", host.App.Get("MainWindow", "addBtn.Visible"));
 					host.App.CloseAll();
 					Assert.True(host.WaitExit());
