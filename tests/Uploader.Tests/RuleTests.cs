@@ -79,5 +79,29 @@ namespace Uploader.Tests
 				Assert.Equal(60, app["m_uploadData.DataAry[" + app["uploadListBox.SelectedIndex"] + "].Title"].Length);
 			}
 		}
+
+		[Fact]
+		public void SignInErrorIsShownAndNothingIsUploaded()
+		{
+			using (Sandbox box = new Sandbox())
+			using (UploaderHost host = UploadJobTests.Start())
+			{
+				// The service's folder can't be made under a file: the service is out of reach.
+				File.WriteAllText(box.File("service"), "");
+				System.Environment.SetEnvironmentVariable("ASF_UPLOAD_FOLDER", Path.Combine(box.File("service"), "x"));
+				UploadJobTests.Add(host, UploadJobTests.TwoMovies(box));
+				host.App.Click(MAIN, "uploadBtn");
+				Assert.True(host.App.WaitForm("LoginDialog"));
+				host.App.Set("LoginDialog", "textBox_ID.Text", "alice");
+				host.App.Set("LoginDialog", "textBox_Pass.Text", "secret");
+				host.App.Click("LoginDialog", "button_Login");
+				Assert.True(host.App.WaitForm("UIErrorDialog"));
+				Assert.Equal("Cannot connect to the network.", host.App.Get("UIErrorDialog", "label_Message.Text"));
+				host.App.Click("UIErrorDialog", "button_OK");
+				Assert.True(host.App.WaitClosed("UIErrorDialog"));
+				Assert.False(host.App.WaitForm("ConsentDialog", 500));
+				Assert.Equal("False", host.App.Get(MAIN, "m_loginInfo.IsLogin"));
+			}
+		}
 	}
 }
