@@ -5,8 +5,9 @@
  * the embedded data file Categories.txt. An upload copies the movie in chunks into the folder
  * named by the environment variable ASF_UPLOAD_FOLDER (default: <temp>/ASFUpload), calls the
  * registered progress callback for every chunk, stops with SERVICE_CANCEL when the callback
- * returns true, and writes the title, description, keywords, category and public flag into
- * <file name>.txt beside the copy.
+ * returns true, and writes the account, title, description, keywords, category and public flag
+ * into <file name>.txt beside the copy. A folder that can't be made fails the sign-in as a
+ * network error.
  */
 using System;
 using System.Collections.Generic;
@@ -225,6 +226,7 @@ namespace ActionServiceFramework
 				return err;
 			}
 			StringBuilder info = new StringBuilder();
+			info.AppendLine("Account: " + m_account.ID);
 			info.AppendLine("Title: " + executeObject.Title);
 			info.AppendLine("Description: " + executeObject.Description);
 			info.AppendLine("Keywords: " + string.Join(",", executeObject.Keywords == null ? new string[0] : executeObject.Keywords.ToArray()));
