@@ -11,6 +11,11 @@ using System.IO;
 namespace CA301UI.CameraSetting.Controller
 {
     /// <summary>
+    /// Receives the full path of a newly created file.
+    /// </summary>
+    public delegate void FileSystemChangedEventHandler(string fullPath);
+
+    /// <summary>
     /// ファイルシステムクラス
     /// </summary>
     public class FileSystemMonitor : IDisposable

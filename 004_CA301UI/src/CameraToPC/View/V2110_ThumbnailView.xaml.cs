@@ -24,9 +24,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
 using CA301UI.Common;
-using CarpControlRegister;
 using CA301UI.Common.Controls;
-using IconResources = CarpControlRegister.IconResources;
 using CA301UI.CameraToPC.Controller;
 
 namespace CA301UI.CameraToPC.View

@@ -23,7 +23,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-using CA301UI.Util;
 
 namespace CA301UI.Common.Controls
 {

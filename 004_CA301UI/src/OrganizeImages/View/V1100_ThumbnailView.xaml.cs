@@ -1,8 +1,4 @@
-using Selnevel.Communication.MDP;
-using Selnevel.Communication.MDP.Event;
-using CA301UI.Camera;
 using CA301UI.Common.Controls;
-using CA301UI.StringResource;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +12,6 @@ using System.Windows.Threading;
 using System.Threading;
 using C3SUtilNameSpace;
 using Marshal = System.Runtime.InteropServices.Marshal;
-using CA301UI.Error;
 
 namespace CA301UI.OrganizeImages.View
 {
