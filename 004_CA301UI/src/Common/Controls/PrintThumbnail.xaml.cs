@@ -549,6 +549,15 @@ namespace CA301UI.Common.Controls
         /// <summary>非表示アニメーション完了通知</summary>
         public event EventHandler HideCompleted = null;
 
+        public void SetData()
+        {
+        }
+
+        public UserControl GetControl()
+        {
+            return this;
+        }
+
         #endregion
         /// <summary>サムネイルの調整サイズを取得する</summary>
         public void GetThumbAdjustSize(out Size size)

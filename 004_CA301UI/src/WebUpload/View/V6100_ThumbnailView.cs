@@ -4329,6 +4329,14 @@ namespace CA301UI.WebUpload.View
     {
       return this;
     }
+
+    public void SetData()
+    {
+    }
+
+    public void SetController()
+    {
+    }
     #endregion
   }
 }
