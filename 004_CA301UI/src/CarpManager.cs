@@ -27,7 +27,6 @@ using System.Drawing;
 
 using Size = System.Windows.Size;
 
-using CA301UI.DAL;
 using C3SUtilNameSpace;
 using CommonServiceFramework;
 using DeviceAbsorptionLayer;

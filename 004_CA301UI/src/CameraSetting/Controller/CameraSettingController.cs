@@ -6,7 +6,6 @@ using System.IO;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
-using CA301UI.Common.ErrorManager;
 using CA301UI.Common.Controls;
 using CA301UI.CameraSetting.View;
 using System.Runtime.InteropServices;
@@ -87,7 +86,7 @@ namespace CA301UI.CameraSetting.Controller
         private static readonly string EXT_SOUND = ".WAV";
         /// <summary>テーマ名追加文字列</summary>
         private static readonly string THEMENAME_ADD_STRING = @"~";
-        private static readonly string TEMP_FOLDERPATH = Controller.MainWindow_Controller.M_UI_TEMPORARY_PATH + @"MyCamera";
+        private static readonly string TEMP_FOLDERPATH = MainWindow_Controller.M_UI_TEMPORARY_PATH + @"MyCamera";
         private static readonly string TEMP_FILEPATH = TEMP_FOLDERPATH + @"\TempResizeJpeg.JPG";
         private static readonly string IE_EXE_NAME = "IExplore.exe";
         private static readonly string CIG_WEBSITE_NAME = "www.imagegateway.net";
@@ -388,7 +387,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4910_StartImageView.ID);
             if (this.m_stratImageLocalList.Count == 0)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -433,7 +432,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4920_SoundEffectView.ID);
             if (this.m_soundEffectLocalList.Count == 0)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -480,7 +479,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4920_SoundEffectView.ID);
             if (this.m_soundEffectLocalList.Count == 0)
             { 
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -522,7 +521,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4930_CameraSetView.ID);
             if (this.m_cameraSetLocalList.Count == 0)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -595,7 +594,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                uiError = Controller.MainWindow_Controller.m_carpManager.GetCameraContents(out m_itfCamContents);
+                uiError = MainWindow_Controller.m_carpManager.GetCameraContents(out m_itfCamContents);
 
                 if (uiError.IsError)
                 {
@@ -2200,7 +2199,7 @@ namespace CA301UI.CameraSetting.Controller
                             switch (fileCheck)
                             {
                                 case FormatError.JpegFormatError:
-                                    Controller.MainWindow_Controller.ShowAlertDialog(
+                                    MainWindow_Controller.ShowAlertDialog(
                                         "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                         ErrConfirmManager.IconModeType.Error,
                                         ErrConfirmManager.ButtonModeType.OK);
@@ -2290,7 +2289,7 @@ namespace CA301UI.CameraSetting.Controller
                         fileCheck = _CheckSoundEffect(kindID, refSoundFileStream);
                         if (fileCheck==FormatError.WaveFormatError)
                         {
-                            Controller.MainWindow_Controller.ShowAlertDialog(
+                            MainWindow_Controller.ShowAlertDialog(
                                        "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                        ErrConfirmManager.IconModeType.Error,
                                        ErrConfirmManager.ButtonModeType.OK);
@@ -2402,7 +2401,7 @@ namespace CA301UI.CameraSetting.Controller
                                     sourceFileStreams[0].Dispose();
                                     sourceFileStreams[0] = null;
                                 }
-                                Controller.MainWindow_Controller.ShowAlertDialog(
+                                MainWindow_Controller.ShowAlertDialog(
                                     "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                     ErrConfirmManager.IconModeType.Error,
                                     ErrConfirmManager.ButtonModeType.OK);
@@ -2717,7 +2716,7 @@ namespace CA301UI.CameraSetting.Controller
 
                 //参照規格に当てはまっているかチェックする
                 WaveData waveData = new WaveData();
-                if (waveData.CheckWaveFormat(sourceFileStream, myBufferSize, myItemKindNum, myCamFormatID) != WaveData.MMIOERR.MMSYSERR_NOERROR)
+                if (waveData.CheckWaveFormat(sourceFileStream, myBufferSize, myItemKindNum, myCamFormatID) != WaveData.MMIOERR.NOERROR)
                 {
                     return FormatError.WaveFormatError;
                 }
@@ -2787,7 +2786,7 @@ namespace CA301UI.CameraSetting.Controller
 
             if (tmpFileName != afterString)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -2801,7 +2800,7 @@ namespace CA301UI.CameraSetting.Controller
             //ユーザーが付けた名前が10バイトより長い場合は名前を変換します
             if (count > THEMENAME_MAX_BYTECOUNT)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeTooLongFileName_str",
                     ErrConfirmManager.IconModeType.Warning,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -3225,7 +3224,7 @@ namespace CA301UI.CameraSetting.Controller
                     //どっちもあってる
                     if (count == myCamFormatIDs.Length)
                     {
-                        Controller.MainWindow_Controller.ShowAlertDialog(
+                        MainWindow_Controller.ShowAlertDialog(
                             "customizeSpecInfoDlg_v_Label_FileType_str",
                             "customizeSpecInfoDlg_v_Label_QuantizationBit-C_str",
                             "customizeSpecInfoDlg_v_Label_SamplingFrequency-C_str",
@@ -3719,7 +3718,7 @@ namespace CA301UI.CameraSetting.Controller
                                     if (fileCheck == FormatError.JpegFormatError ||
                                         fileCheck == FormatError.WaveFormatError)
                                     {
-                                        Controller.MainWindow_Controller.ShowAlertDialog(
+                                        MainWindow_Controller.ShowAlertDialog(
                                            "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                             ErrConfirmManager.IconModeType.Error,
                                                ErrConfirmManager.ButtonModeType.OK);

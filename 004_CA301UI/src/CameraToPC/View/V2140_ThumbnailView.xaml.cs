@@ -6,17 +6,13 @@ using System.Windows.Media.Animation;
 using System.Threading;
 
 using CA301UI.Common;
-using CA301UI.CameraToPC.Model;
-using CA301UI.CameraToPC.Controller;
-using CA301UI.Common.Utility;
-using C3SUtil;
 
 namespace CA301UI.CameraToPC.View
 {
     /// <summary>
     /// V2140_ThumbnailView.xaml の相互作用ロジック
     /// </summary>
-    public partial class V2140_ThumbnailView : UserControl, CA301UI.Common.IViewEx, IDisposable, IProgressController
+    public partial class V2140_ThumbnailView : UserControl, IViewEx, IDisposable, IProgressController
     {
         #region Field
 

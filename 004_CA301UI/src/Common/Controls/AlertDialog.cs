@@ -5,7 +5,6 @@ using System.Windows.Controls;
 
 using System.Windows.Media.Animation;
 
-using IEL.Alert;
 
 namespace CA301UI.Common.Controls
 {

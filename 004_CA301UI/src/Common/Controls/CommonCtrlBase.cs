@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using CA301UI.Common.Events;
-using CA301UI.Common.UIEvents;
 using CA301UI.Common.Controls;
 
 namespace CA301UI.Common.Controls

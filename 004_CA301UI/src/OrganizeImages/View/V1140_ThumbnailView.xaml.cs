@@ -5,20 +5,10 @@ using System.Windows.Input;
 using System.Threading;
 using System.Windows.Interop;
 
-using Canon.Eos.Framework;
-using Canon.Eos.Framework.Internal.SDK;
-using Canon.Eos.Framework.Internal;
-using Canon.Eos.Framework.Eventing;
-using WNF = CameraContentsWindowNavigationFramework;
-using CI = CA301UI.Common.Interface;
 using CC = CA301UI.Common.Controls;
 using CA301UI.Common.Controls;
-using CA301UI.Common.Utils;
-using CA301UI.Common.Controls.Dialog;
 using CA301UI.Common;
-using CA301UI.Common.CanonSDKWrapper;
 using System.Windows.Media.Animation;
-using WpfAnimatedGif;
 
 
 namespace CA301UI.OrganizeImages.View
@@ -26,7 +16,7 @@ namespace CA301UI.OrganizeImages.View
     /// <summary>
     /// V1140_ThumbnailView.xaml の相互作用ロジック
     /// </summary>
-    public partial class V1140_ThumbnailView : UserControl, CA301UI.Common.Interface.IViewEx, IDisposable, IProgressController
+    public partial class V1140_ThumbnailView : UserControl, IViewEx, IDisposable, IProgressController
     {
         /// <summary>
         /// 一時オブジェクト

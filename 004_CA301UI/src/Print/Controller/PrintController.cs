@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using CA301UI.Common;
 using CA301UI.Common.Controls;
-using CA301UI.Common.Logic;
 using CA301UI.Print.View;
 
 namespace CA301UI.Print.Controller

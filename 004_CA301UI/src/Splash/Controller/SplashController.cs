@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Media.Animation;
 
 using CA301UI.Splash;
-using CA301UI.Question.View;
-using CA301UI.MainMenu.View;
 
 namespace CA301UI.Splash.Controller
 {

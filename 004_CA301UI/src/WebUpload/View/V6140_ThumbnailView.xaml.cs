@@ -7,8 +7,6 @@ using System.Windows.Threading;
 using CA301UI.Common.Controls;
 using System.Threading;
 using CA301UI.Common;
-using CA301UI.WebUpload.Model;
-using CA301UI.WebUpload.Controller;
 
 namespace CA301UI.WebUpload.View
 {

@@ -1,0 +1,44 @@
+namespace CA301UI
+{
+    /// <summary>
+    /// ビューからMainWindow_Controllerへ依頼する処理の種類
+    /// </summary>
+    public enum ActionType
+    {
+        Menu_AllTrans,
+        Menu_UnTrans,
+        SelectTrans,
+        PC2Camera,
+        RotateAngle_Right,
+        RotateAngle_Left,
+        Protect,
+        Unprotect,
+        Delete,
+        TransMuy,
+    }
+
+    /// <summary>
+    /// 処理完了の通知(結果は処理ごとに異なる)
+    /// </summary>
+    public delegate void ActionComplete(object result);
+
+    /// <summary>
+    /// 処理依頼のイベント
+    /// </summary>
+    public delegate void ParentActionEvent(object sender, ActionType actionType, ActionComplete actionComplete);
+
+    /// <summary>
+    /// Dispatcher経由で呼び出すメソッド(引数なし)
+    /// </summary>
+    public delegate void dispatcherCtrl();
+
+    /// <summary>
+    /// Dispatcher経由で呼び出すメソッド(引数あり)
+    /// </summary>
+    public delegate void dispatcherObj(object obj);
+
+    /// <summary>
+    /// Dispatcher経由で呼び出すメソッド(戻り値あり)
+    /// </summary>
+    public delegate object objDispatcher();
+}
