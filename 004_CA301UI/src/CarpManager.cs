@@ -30,7 +30,6 @@ using Size = System.Windows.Size;
 using C3SUtilNameSpace;
 using CommonServiceFramework;
 using DeviceAbsorptionLayer;
-using CanonCameraContentsService;
 
 using CA301UI.Common.Controls;
 
@@ -1165,7 +1164,7 @@ namespace CA301UI
                 this.m_sendTransSize = this.m_itfCemElement.TransSize_Pc2Camera;
             }
 
-            this.m_cardType = this.m_itfCemElement.CardType;
+            this.m_cardType = (cmCardType)this.m_itfCemElement.CardType;
             // The manager becomes active only after every step above has succeeded, and this is
             // what unlocks the rest of the public members.
             this.m_isActiveCarpManager = true;
