@@ -228,7 +228,14 @@ namespace MDPAxLib
 		/// Another event callback function is already registered
 		/// in your application.
 		/// </summary>
-		EventCallbackExist			= 17
+		EventCallbackExist			= 17,
+
+		// MDPPlayer's names for the same errors.
+		MDP_ERROR_NONE				= OK,
+		MDP_ERROR_NOTIMPL			= Unimplemented,
+		MDP_ERROR_INVALIDARG		= InvalidParameter,
+		MDP_ERROR_INSUFFICIENTBUFFER	= InsufficientBuffer,
+		MDP_ERROR_EXCEPTION			= UnexpectedException
 	}// enum MDPErrorID
 
 	///	<summary>Class for specifying the decode level</summary>
@@ -244,7 +251,10 @@ namespace MDPAxLib
 		Half		= 4,
 
 		///	<summary>The decode level will be 1/1.</summary>
-		Full		= 8
+		Full		= 8,
+
+		///	<summary>MDPPlayer's name for Auto</summary>
+		MDP_DECODE_LEVEL_GPU_MAX	= Auto
 	}// enum DecodeLevel
 
 
@@ -499,7 +509,12 @@ namespace MDPAxLib
 		PlayStarting	= 8,
 		PlayCompleted	= 9,
 		Aborting		= 10,
-		Max				= 11
+		Max				= 11,
+
+		// MDPPlayer's names for the same states.
+		MDP_STATE_OPEN		= Stop,
+		MDP_STATE_PLAYING	= Play,
+		MDP_STATE_RECEIVEEOD	= PlayCompleted
 	}// enum PlayerState
 
 	/// <summary>
@@ -528,7 +543,12 @@ namespace MDPAxLib
 		///	Normal with controls screen display by the MDP.
 		///	If you specify only the video for display, the controls UI will be hidden.
 		/// </summary>
-		NormalNoControl = 3
+		NormalNoControl = 3,
+
+		/// <summary>
+		///	MDPPlayer's name for NormalNoControl (video only).
+		/// </summary>
+		MDP_SM_DISPLAY	= NormalNoControl
 	}// enum ScreenMode
 
 
