@@ -4,7 +4,6 @@ using CA301UI.Common.Controls;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media.Imaging;
-using CA301UI.Common.Utility;
 using System.Windows.Media.Animation;
 using System;
 using System.Threading;
