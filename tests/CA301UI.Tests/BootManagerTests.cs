@@ -62,7 +62,8 @@ namespace CA301UI.Tests
     {
         public static Process Start(string name)
         {
-            string exe = typeof(BootProcess).Assembly.Location;
+            // CodeBase, not Location: the test runner may run a shadow copy without the references beside it.
+            string exe = new Uri(typeof(BootProcess).Assembly.CodeBase).LocalPath;
             ProcessStartInfo info = Type.GetType("Mono.Runtime") != null
                 ? new ProcessStartInfo("mono", "\"" + exe + "\" " + name)
                 : new ProcessStartInfo(exe, name);
