@@ -26,19 +26,4 @@ namespace CA301UI
     /// 処理依頼のイベント
     /// </summary>
     public delegate void ParentActionEvent(object sender, ActionType actionType, ActionComplete actionComplete);
-
-    /// <summary>
-    /// Dispatcher経由で呼び出すメソッド(引数なし)
-    /// </summary>
-    public delegate void dispatcherCtrl();
-
-    /// <summary>
-    /// Dispatcher経由で呼び出すメソッド(引数あり)
-    /// </summary>
-    public delegate void dispatcherObj(object obj);
-
-    /// <summary>
-    /// Dispatcher経由で呼び出すメソッド(戻り値あり)
-    /// </summary>
-    public delegate object objDispatcher();
 }
