@@ -118,6 +118,14 @@ namespace CA301UI.OrganizeImages.Controller
                         m_nextView = V1140Test_thumbnailView;
                         break;
                     }
+                case "V1430":
+                    {
+                        V1430_PCToCameraCompleteView completeView = new V1430_PCToCameraCompleteView();
+                        completeView.SelectedPCToCameraCompleteButton += this.TransCloseDialog;
+                        m_nextView = null;
+                        m_nextDialogView = completeView;
+                        break;
+                    }
                 case "ProgressDialog":
                     {
                         ProgressDialog pd = new ProgressDialog();
