@@ -27,11 +27,9 @@ using System.Drawing;
 
 using Size = System.Windows.Size;
 
-using CA301UI.DAL;
 using C3SUtilNameSpace;
 using CommonServiceFramework;
 using DeviceAbsorptionLayer;
-using CanonCameraContentsService;
 
 using CA301UI.Common.Controls;
 

@@ -585,7 +585,7 @@ namespace CA301UI.CameraSetting.Controller
         {
             startMyCameraFlg = false;
             UIError uiError = new UIError();
-            CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
             lock (m_asyncObj_myCamera)
             {
@@ -633,7 +633,7 @@ namespace CA301UI.CameraSetting.Controller
         /// <remarks></remarks>
         public void EndMyCamera()
         {
-            CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
             // サウンドプレーヤを破棄した後に、終了処理。
             _StopSound();
@@ -728,7 +728,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                 for (int i = 0; i < m_itfMyCamera.CustomNum; i++)
                 {
                     //カメラ設定へ格納
@@ -782,7 +782,7 @@ namespace CA301UI.CameraSetting.Controller
                 {
                     return;
                 }
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
                 for (int i = 0; i < m_itfMyCamera.CustomNum; i++)
                 {
@@ -902,7 +902,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                 for (int i = 0; i < m_itfMyCamera.CustomNum; i++)
                 {
                     //ファイル名
@@ -1650,7 +1650,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
                 List<StartImageList> lLongHor = new List<StartImageList>();
                 List<StartImageList> vLongHor = new List<StartImageList>();
@@ -1747,7 +1747,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
                 List<CameraSetList> lLongHor = new List<CameraSetList>();
                 List<CameraSetList> vLongHor = new List<CameraSetList>();
@@ -2139,7 +2139,7 @@ namespace CA301UI.CameraSetting.Controller
                 }
                 _StopSound();
                 UInt32 kindID = (uint)m_viewMode;
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                 FormatError fileCheck = FormatError.None;
 
 
@@ -2504,8 +2504,8 @@ namespace CA301UI.CameraSetting.Controller
         /// <returns>FormatError(起動画像形式エラー)</returns>
         private FormatError _CheckStartImage(uint kind, System.IO.FileStream sourceFileStream,out FileStream targetFileStream)
         {
-            CanonCameraContentsService.c3sError tmpError
-                = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError
+                = new C3SUtilNameSpace.c3sError();
 
             targetFileStream = null;
 
@@ -2695,8 +2695,8 @@ namespace CA301UI.CameraSetting.Controller
         /// <returns>取込みデータチェックエラー</returns>
         private FormatError _CheckSoundEffect(uint kind, System.IO.FileStream sourceFileStream)
         {
-            CanonCameraContentsService.c3sError tmpError
-                = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError
+                = new C3SUtilNameSpace.c3sError();
 
             lock (m_asyncObj_myCamera)
             {
@@ -3113,8 +3113,8 @@ namespace CA301UI.CameraSetting.Controller
         private void _ShowSoundEffectInformationDialog()
         {
             #region 取込先のデータ
-            CanonCameraContentsService.c3sError tmpError
-                = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError
+                = new C3SUtilNameSpace.c3sError();
 
             lock (m_asyncObj_myCamera)
             {
@@ -3534,7 +3534,7 @@ namespace CA301UI.CameraSetting.Controller
                         _StopSound();
                         UInt32 kindID = (uint)m_viewMode;
                         UIError uiError = new UIError();
-                        CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                        C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                         FormatError fileCheck = FormatError.None;
                         switch (m_viewMode)
                         {
