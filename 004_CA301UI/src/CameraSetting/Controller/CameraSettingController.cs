@@ -1858,7 +1858,7 @@ namespace CA301UI.CameraSetting.Controller
                 return uiError;
             }
             // キャッシュ領域ロック
-            if (C3SUtilNameSpace.C3SUtil.LockFolder(cacheFolderPath, false, ref m_lockStream4MyCamera).IsError)
+            if (C3SUtilNameSpace.C3SUtil.LockFolder(cacheFolderPath, false, out m_lockStream4MyCamera).IsError)
             {
                 uiError.SetError(ErrorComponentID.CARP, UIErrorID.INTERNAL_ERROR);
                 return uiError;
