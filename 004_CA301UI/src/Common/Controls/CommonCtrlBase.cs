@@ -28,5 +28,6 @@ namespace CA301UI.Common.Controls
     {
         Normal = 0,
         Partition = 1,
+        Non = 2,
     }
 }
