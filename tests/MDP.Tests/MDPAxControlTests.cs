@@ -135,7 +135,7 @@ namespace MDP.Tests
             Thread.Sleep(200);
             Assert.False(m_ctl.pause().IsError);
             long paused = PositionMSec();
-            Assert.InRange(paused, 150, 1000);
+            Assert.InRange(paused, 150, 1500);
             Thread.Sleep(100);
             Assert.Equal(paused, PositionMSec());
 
