@@ -23,57 +23,80 @@ namespace CA301UI.Resources.Tests
             @"(?:(?<recv>[A-Za-z_]\w*(?:\.[A-Za-z_]\w*)*)\s*\.\s*)?(?<!\w)(?:(?:Try)?FindResource\s*\(\s*""(?<key>[^""]*)""\s*\)|Resources\s*\[\s*""(?<key>[^""]*)""\s*\])(?:\s*\)?\s*(?:as|is)\s+(?<type>[\w\.]+))?");
         // Keys handed over in variables: alert message keys (ShowAlertDialog, ErrConfirmDataWK) and
         // storyboard names chosen before the lookup.
-        static readonly Regex LooseKeyRx = new Regex(@"(?<!Name\s*=\s*)""(?<key>[A-Za-z0-9]+_v_[\w\-+.]+|\w*Storyboard)""");
+        static readonly Regex LooseKeyRx = new Regex(@"(?<!Name\s*=\s*)""(?<key>[A-Za-z0-9]+_v_[\w\-+.]+|[A-Za-z]\w*Storyboard)""");
 
         [Fact]
         public void EveryKeyTheCodeLooksUpIsDefined()
         {
-            var xamls = Directory.GetFiles(Src, "*.xaml", SearchOption.AllDirectories)
-                .Select(p => new Xaml(p)).Where(x => x.ClassName != null)
-                .ToDictionary(x => x.ClassName);
-            var app = xamls["App"].KeysFor(null);
             var faults = new List<string>();
-
-            foreach (var file in CodeFiles()) {
-                string code = StripComments(File.ReadAllText(file));
-                string name = file.Substring(Src.Length + 1);
-                var own = Regex.Matches(code, @"\bclass\s+(\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
-                var taken = new HashSet<int>();
-
-                foreach (Match m in LookupRx.Matches(code)) {
-                    taken.Add(m.Groups["key"].Index - 1);
-                    string recv = m.Groups["recv"].Success ? m.Groups["recv"].Value : "this";
-                    var scopes = new List<Dictionary<string, string>>();
-                    string where;
-                    if (recv == "this" || recv == "base") {
-                        where = string.Join("/", own);
-                        scopes.AddRange(own.Where(xamls.ContainsKey).Select(c => xamls[c].KeysFor(null)));
-                    }
-                    else if (recv.EndsWith("Application.Current") || recv == "App.Current") {
-                        where = "Application";
-                    }
-                    else {
-                        string elem;
-                        string type = ResolveType(code, recv.StartsWith("this.") ? recv.Substring(5) : recv, m.Index, out elem);
-                        where = recv + " (" + (type ?? "?") + (elem != null ? "." + elem : "") + ")";
-                        if (type != null && xamls.ContainsKey(type)) {
-                            scopes.Add(xamls[type].KeysFor(elem));
-                        }
-                    }
-                    scopes.Add(app);
-                    Check(faults, name, code, m, where, scopes, m.Groups["type"].Success ? m.Groups["type"].Value : null);
+            foreach (var l in Lookups(true)) {
+                var scope = l.Scopes.FirstOrDefault(s => s.ContainsKey(l.Key));
+                if (scope == null) {
+                    faults.Add(l.At);
                 }
-
-                var ownScopes = own.Where(xamls.ContainsKey).Select(c => xamls[c].KeysFor(null)).ToList();
-                ownScopes.Add(app);
-                foreach (Match m in LooseKeyRx.Matches(code)) {
-                    if (!taken.Contains(m.Index)) {
-                        Check(faults, name, code, m, string.Join("/", own), ownScopes, null);
+                else if (l.CastType != null) {
+                    string want = Short(l.CastType);
+                    want = want == "string" ? "String" : want;
+                    if (scope[l.Key].Name.LocalName != want) {
+                        faults.Add(l.At + ": defined as " + scope[l.Key].Name.LocalName + ", read as " + want);
                     }
                 }
             }
 
             Assert.True(faults.Count == 0, faults.Count + " keys not found:\n" + string.Join("\n", faults));
+        }
+
+        /// <summary>
+        /// The list controllers hand these storyboards to MoveCtrlWk, which keeps the first key frame
+        /// of the X and Y translate animations and moves nothing animated without them.
+        /// </summary>
+        [Fact]
+        public void MoveStoryboardsAnimateTheTranslateOfTheirElement()
+        {
+            var faults = new List<string>();
+            int moveLookups = 0;
+            foreach (var l in Lookups(false)) {
+                // The statements from the lookup to the end of its block.
+                string after = l.Code.Substring(l.Index);
+                after = after.Substring(0, Math.Max(0, after.IndexOfAny(new[] { '{', '}' })));
+                var use = Regex.Match(after, @"SetMoveStoryboard\s*\(\s*(?<v>\w+)|CreateCtrl\s*\([^;]*,\s*(?<v>\w+)\s*\)");
+                var assigned = Regex.Match(l.Code.Substring(Math.Max(0, l.Index - 200), Math.Min(200, l.Index)), @"(\w+)\s*=\s*[\w\.]*$");
+                if (!use.Success || !assigned.Success || use.Groups["v"].Value != assigned.Groups[1].Value) {
+                    continue;
+                }
+                moveLookups++;
+                var scope = l.Scopes.FirstOrDefault(s => s.ContainsKey(l.Key));
+                bool moves = scope != null && scope[l.Key].Elements()
+                    .Where(a => a.Name.LocalName == "DoubleAnimationUsingKeyFrames" && a.Elements().Any())
+                    .Select(a => (string)a.Attribute("Storyboard.TargetProperty") ?? "")
+                    .Any(t => t.Contains("(TransformGroup.Children)[3].(TranslateTransform.X)")
+                           || t.Contains("(TransformGroup.Children)[3].(TranslateTransform.Y)"));
+                if (!moves) {
+                    faults.Add(l.At);
+                }
+            }
+
+            Assert.True(moveLookups >= 10, moveLookups + " move storyboard lookups found");
+            Assert.True(faults.Count == 0, "move storyboards without translate key frames:\n" + string.Join("\n", faults));
+        }
+
+        /// <summary>Storyboard.Begin(this) throws when a TargetName names no element of the view.</summary>
+        [Fact]
+        public void StoryboardTargetNamesAreElementsOfTheirXaml()
+        {
+            var faults = new List<string>();
+            foreach (var file in Directory.GetFiles(Src, "*.xaml", SearchOption.AllDirectories)) {
+                var doc = XDocument.Load(file);
+                var names = new HashSet<string>(doc.Descendants().SelectMany(e => new[] { (string)e.Attribute(X + "Name"), (string)e.Attribute("Name") })
+                    .Where(n => n != null));
+                foreach (var target in doc.Descendants().Select(e => (string)e.Attribute("Storyboard.TargetName")).Where(t => t != null)) {
+                    if (!names.Contains(target)) {
+                        faults.Add(file.Substring(Src.Length + 1) + ": " + target);
+                    }
+                }
+            }
+
+            Assert.True(faults.Count == 0, "storyboard targets that no element is named:\n" + string.Join("\n", faults));
         }
 
         [Fact]
@@ -99,22 +122,74 @@ namespace CA301UI.Resources.Tests
             Assert.True(faults.Count == 0, "pack URIs of no shipped resource:\n" + string.Join("\n", faults));
         }
 
-        static void Check(List<string> faults, string file, string code, Match m, string where,
-                          List<Dictionary<string, string>> scopes, string castType)
+        class Lookup
         {
-            string key = m.Groups["key"].Value;
-            var scope = scopes.FirstOrDefault(s => s.ContainsKey(key));
-            string at = file + ":" + (code.Take(m.Index).Count(c => c == '\n') + 1) + " " + key + " on " + where;
-            if (scope == null) {
-                faults.Add(at);
-            }
-            else if (castType != null) {
-                string want = castType.Substring(castType.LastIndexOf('.') + 1);
-                want = want == "string" ? "String" : want;
-                if (scope[key] != want) {
-                    faults.Add(at + ": defined as " + scope[key] + ", read as " + want);
+            public string Key, CastType, At, Code;
+            public int Index;
+            public List<Dictionary<string, XElement>> Scopes;
+        }
+
+        /// <summary>
+        /// Every literal key of a FindResource/TryFindResource/Resources[] call, with the resources it
+        /// can be found in: those of the element it is called on (followed through the code), then the
+        /// application's. With loose, also the keys handed over in variables (checked against the
+        /// file's own views and the application).
+        /// </summary>
+        static IEnumerable<Lookup> Lookups(bool loose)
+        {
+            var xamls = Directory.GetFiles(Src, "*.xaml", SearchOption.AllDirectories)
+                .Select(p => new Xaml(p)).Where(x => x.ClassName != null)
+                .ToDictionary(x => x.ClassName);
+            var app = xamls["App"].KeysFor(null);
+
+            foreach (var file in CodeFiles()) {
+                string code = StripComments(File.ReadAllText(file));
+                string name = file.Substring(Src.Length + 1);
+                var own = Regex.Matches(code, @"\bclass\s+(\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                var ownScopes = own.Where(xamls.ContainsKey).Select(c => xamls[c].KeysFor(null)).ToList();
+                var taken = new HashSet<int>();
+
+                foreach (Match m in LookupRx.Matches(code)) {
+                    taken.Add(m.Groups["key"].Index - 1);
+                    string recv = m.Groups["recv"].Success ? m.Groups["recv"].Value : "this";
+                    var scopes = new List<Dictionary<string, XElement>>();
+                    string where;
+                    if (recv == "this" || recv == "base") {
+                        where = string.Join("/", own);
+                        scopes.AddRange(ownScopes);
+                    }
+                    else if (recv.EndsWith("Application.Current") || recv == "App.Current") {
+                        where = "Application";
+                    }
+                    else {
+                        string elem;
+                        string type = ResolveType(code, recv.StartsWith("this.") ? recv.Substring(5) : recv, m.Index, out elem);
+                        where = recv + " (" + (type ?? "?") + (elem != null ? "." + elem : "") + ")";
+                        if (type != null && xamls.ContainsKey(type)) {
+                            scopes.Add(xamls[type].KeysFor(elem));
+                        }
+                    }
+                    scopes.Add(app);
+                    yield return Make(name, code, m, where, scopes, m.Groups["type"].Success ? m.Groups["type"].Value : null);
+                }
+
+                if (loose) {
+                    var scopes = ownScopes.Concat(new[] { app }).ToList();
+                    foreach (Match m in LooseKeyRx.Matches(code)) {
+                        if (!taken.Contains(m.Index)) {
+                            yield return Make(name, code, m, string.Join("/", own), scopes, null);
+                        }
+                    }
                 }
             }
+        }
+
+        static Lookup Make(string file, string code, Match m, string where, List<Dictionary<string, XElement>> scopes, string castType)
+        {
+            return new Lookup {
+                Key = m.Groups["key"].Value, CastType = castType, Code = code, Index = m.Index, Scopes = scopes,
+                At = file + ":" + (code.Take(m.Index).Count(c => c == '\n') + 1) + " " + m.Groups["key"].Value + " on " + where,
+            };
         }
 
         /// <summary>
@@ -141,7 +216,7 @@ namespace CA301UI.Resources.Tests
                 element = m.Groups[2].Value;
                 return ResolveType(code, m.Groups[1].Value, m.Index, out ignored);
             }
-            m = Last(code, @"([\w\.]+)\s+" + v + @"\s*[;=]", before);
+            m = Last(code, @"([\w\.]+)\s+" + v + @"\s*[;=,)]", before);
             return m != null ? Short(m.Groups[1].Value) : null;
         }
 
@@ -156,10 +231,17 @@ namespace CA301UI.Resources.Tests
             return type.Substring(type.LastIndexOf('.') + 1);
         }
 
+        /// <summary>The .cs files the build compiles: those under src less the csproj's Compile Remove items.</summary>
         static IEnumerable<string> CodeFiles()
         {
+            var removed = Regex.Matches(File.ReadAllText(Path.Combine(Project, "CA301UI.csproj")), @"<Compile\s+Remove=""([^""]+)""")
+                .Cast<Match>().SelectMany(m => m.Groups[1].Value.Split(';'))
+                .Select(item => new Regex("^" + Regex.Escape(item.Trim().Replace('\\', '/'))
+                    .Replace(@"\*\*/", "(.*/)?").Replace(@"\*\*", ".*").Replace(@"\*", "[^/]*") + "$", RegexOptions.IgnoreCase))
+                .ToList();
             return Directory.GetFiles(Src, "*.cs", SearchOption.AllDirectories)
                 .Where(p => !p.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar))
+                .Where(p => !removed.Any(r => r.IsMatch(p.Substring(Project.Length + 1).Replace('\\', '/'))))
                 .OrderBy(p => p);
         }
 
@@ -225,12 +307,12 @@ namespace CA301UI.Resources.Tests
             }
 
             /// <summary>Nearest resources first, as FindResource walks up from the element.</summary>
-            public Dictionary<string, string> KeysFor(string element)
+            public Dictionary<string, XElement> KeysFor(string element)
             {
                 XElement start = element == null ? m_doc.Root
                     : m_doc.Root.DescendantsAndSelf().FirstOrDefault(e =>
                         (string)e.Attribute(X + "Name") == element || (string)e.Attribute("Name") == element);
-                var keys = new Dictionary<string, string>();
+                var keys = new Dictionary<string, XElement>();
                 for (XElement e = start; e != null; e = e.Parent) {
                     foreach (var res in e.Elements().Where(c => c.Name.LocalName.EndsWith(".Resources"))) {
                         foreach (var c in res.Elements()) {
@@ -241,7 +323,7 @@ namespace CA301UI.Resources.Tests
                 return keys;
             }
 
-            static void Collect(XElement e, string dir, Dictionary<string, string> keys)
+            static void Collect(XElement e, string dir, Dictionary<string, XElement> keys)
             {
                 if (e.Name.LocalName == "ResourceDictionary") {
                     var source = (string)e.Attribute("Source");
@@ -261,7 +343,7 @@ namespace CA301UI.Resources.Tests
                 }
                 var key = (string)e.Attribute(X + "Key");
                 if (key != null && !keys.ContainsKey(key)) {
-                    keys[key] = e.Name.LocalName;
+                    keys[key] = e;
                 }
             }
         }
