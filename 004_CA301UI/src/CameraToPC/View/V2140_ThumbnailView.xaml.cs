@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using System.Threading;
 
 using CA301UI.Common;
-using CA301UI.CameraToPC.Controller;
 
 namespace CA301UI.CameraToPC.View
 {
