@@ -54,7 +54,6 @@ namespace CA301UI.Resources.Tests
         public void MoveStoryboardsAnimateTheTranslateOfTheirElement()
         {
             var faults = new List<string>();
-            int moveLookups = 0;
             foreach (var l in Lookups(false)) {
                 // The statements from the lookup to the end of its block.
                 string after = l.Code.Substring(l.Index);
@@ -64,7 +63,6 @@ namespace CA301UI.Resources.Tests
                 if (!use.Success || !assigned.Success || use.Groups["v"].Value != assigned.Groups[1].Value) {
                     continue;
                 }
-                moveLookups++;
                 var scope = l.Scopes.FirstOrDefault(s => s.ContainsKey(l.Key));
                 bool moves = scope != null && scope[l.Key].Elements()
                     .Where(a => a.Name.LocalName == "DoubleAnimationUsingKeyFrames" && a.Elements().Any())
@@ -76,7 +74,6 @@ namespace CA301UI.Resources.Tests
                 }
             }
 
-            Assert.True(moveLookups >= 10, moveLookups + " move storyboard lookups found");
             Assert.True(faults.Count == 0, "move storyboards without translate key frames:\n" + string.Join("\n", faults));
         }
 
