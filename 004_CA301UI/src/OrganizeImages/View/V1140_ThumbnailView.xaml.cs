@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Threading;
 using System.Windows.Interop;
 
-using CC = CA301UI.Common.Controls;
 using CA301UI.Common.Controls;
 using CA301UI.Common;
 using System.Windows.Media.Animation;
