@@ -77,23 +77,33 @@ namespace CA301UI.Resources.Tests
             Assert.True(faults.Count == 0, "move storyboards without translate key frames:\n" + string.Join("\n", faults));
         }
 
-        /// <summary>Storyboard.Begin(this) throws when a TargetName names no element of the view.</summary>
+        /// <summary>
+        /// Loading a XAML throws on a StaticResource it can't find, and Storyboard.Begin(this) on a
+        /// TargetName that names no element of the view.
+        /// </summary>
         [Fact]
-        public void StoryboardTargetNamesAreElementsOfTheirXaml()
+        public void XamlReferencesResolveInTheirFile()
         {
+            var app = new Xaml(Path.Combine(Src, "App.xaml")).KeysFor(null);
             var faults = new List<string>();
             foreach (var file in Directory.GetFiles(Src, "*.xaml", SearchOption.AllDirectories)) {
                 var doc = XDocument.Load(file);
                 var names = new HashSet<string>(doc.Descendants().SelectMany(e => new[] { (string)e.Attribute(X + "Name"), (string)e.Attribute("Name") })
                     .Where(n => n != null));
+                var keys = new HashSet<string>(doc.Descendants().Select(e => (string)e.Attribute(X + "Key")).Where(k => k != null));
                 foreach (var target in doc.Descendants().Select(e => (string)e.Attribute("Storyboard.TargetName")).Where(t => t != null)) {
                     if (!names.Contains(target)) {
-                        faults.Add(file.Substring(Src.Length + 1) + ": " + target);
+                        faults.Add(file.Substring(Src.Length + 1) + ": TargetName " + target);
+                    }
+                }
+                foreach (Match m in Regex.Matches(File.ReadAllText(file), @"\{(?:Static|Dynamic)Resource\s+(?:ResourceKey=)?([^}\s]+)\s*\}")) {
+                    if (!keys.Contains(m.Groups[1].Value) && !app.ContainsKey(m.Groups[1].Value)) {
+                        faults.Add(file.Substring(Src.Length + 1) + ": " + m.Value);
                     }
                 }
             }
 
-            Assert.True(faults.Count == 0, "storyboard targets that no element is named:\n" + string.Join("\n", faults));
+            Assert.True(faults.Count == 0, "XAML references that resolve nowhere:\n" + string.Join("\n", faults));
         }
 
         [Fact]
