@@ -357,9 +357,7 @@ namespace CommonServiceFramework
     /// <summary>How transferred files are put into subfolders of the destination.</summary>
     public enum nsFolderNamingRuleID
     {
+        /// <summary>One subfolder per transfer day (yyyy_MM_dd), the files keep their numbers.</summary>
         CURRENT_DATE_SERIAL_NUMBER = 0,
-        CAPTURE_DATE,
-        CAPTURE_MONTH,
-        NONE,
     }
 }
