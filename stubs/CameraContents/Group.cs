@@ -44,6 +44,7 @@ namespace C3SUtilNameSpace
         private MovieHeader m_movie;
         private byte[] m_thumb;
         private Size m_thumbSize, m_imageSize;
+        private DateTime? m_date;
 
         public CardGroup(string card, List<string> files)
         {
@@ -84,13 +85,16 @@ namespace C3SUtilNameSpace
             }
         }
 
+        /// <summary>The EXIF date of the picture, else the file's time.</summary>
         public DateTime MainCaptureDate
         {
             get
             {
+                if (m_date != null) return m_date.Value;
                 DateTime date;
-                if (IsImage && Exif.TryDate(Exif.Read(MainPath).Text(Exif.DateTimeOriginal), out date)) return date;
-                return File.GetLastWriteTime(MainPath);
+                if (!IsImage || !Exif.TryDate(Exif.Read(MainPath).Text(Exif.DateTimeOriginal), out date)) date = File.GetLastWriteTime(MainPath);
+                m_date = date;
+                return date;
             }
         }
 
