@@ -263,6 +263,38 @@ namespace CA301UI.Tests
         }
 
         [Fact]
+        public void VirtualFolderTreesOfTheSavedSettingsFilterTheList()
+        {
+            Connect();
+            C3SUtilFilterType[] roots = MainWindow_Controller.m_appSettings.GetVirtualFolderViewList(VFInfo.FuncType.OrganizeImage);
+            List<IC3SUtilFilterElement> tree;
+            Assert.False(m_cm.GetFilterElementList(roots, out tree).IsError);
+            Assert.Equal(new[] { C3SUtilFilterType.FILE_FORMAT, C3SUtilFilterType.TRANS, C3SUtilFilterType.DATE_EX, C3SUtilFilterType.REAL_FOLD },
+                         tree.Select(e => e.UtilFilterType).ToArray());
+
+            List<IC3SUtilFilterElement> years, months, types;
+            m_cm.GetChildFilterElementList(tree[2], out years);
+            m_cm.GetChildFilterElementList(Assert.Single(years), out months);
+            Assert.Equal(new[] { 5, 6 }, months.Select(m => m.CaptureDate.Month).ToArray());
+            List<string> names;
+            List<int> counts;
+            int total;
+            m_cm.GetPartitionList(months[1], c3sutilSortKind.FILENAME_DESCEND, out names, out counts, out total, false);
+            Assert.Equal(new[] { "SND_0005.WAV", "MVI_0004.MOV", "IMG_0003.JPG" }, Enumerable.Range(0, total).Select(m_cm.GetImageName).ToArray());
+
+            m_cm.GetChildFilterElementList(tree[0], out types);
+            Assert.Equal(new[] { C3SUtilFileFormat.JPEG, C3SUtilFileFormat.RAW, C3SUtilFileFormat.MOV, C3SUtilFileFormat.WAV },
+                         types.Select(t => t.FileFormat).ToArray());
+            int raw;
+            m_cm.GetGroupCount4FilterElement(types[1], out raw);
+            Assert.Equal(1, raw);
+            m_cm.TransferGroup(new List<int> { 0 });
+            int untrans;
+            m_cm.GetGroupCount4FilterElement(tree[1], out untrans);
+            Assert.Equal(4, untrans);
+        }
+
+        [Fact]
         public void CancelledTransferStopsAndLeavesNoPartialFile()
         {
             Connect();
