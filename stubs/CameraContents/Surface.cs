@@ -98,7 +98,7 @@ namespace C3SUtilNameSpace
 
     /// <summary>
     /// Kind of a virtual-folder root. Each caller file spells the kinds its own way; the spellings
-    /// are aliases (left out of XML, which keeps the canonical name) of these values:
+    /// are aliases (left out of XML, which keeps the first name of each value) of these values:
     /// CaptureDate (date tree), Folder (card folders), FileType (JPEG/RAW/MOV/WAV), Untransferred,
     /// ObjectFormat and Card (roots the views skip), then the category/keyword roots and Unknown.
     /// </summary>
