@@ -255,13 +255,16 @@ namespace C3SUtilNameSpace
             m_active = element;
             // The camera is gone when its folder is: the element callback hears it once.
             if (m_watch != null) m_watch.Dispose();
-            m_watch = new Timer(_ =>
+            Timer watch = null;
+            watch = new Timer(_ =>
             {
                 if (Directory.Exists(element.Folder)) return;
-                m_watch.Change(Timeout.Infinite, Timeout.Infinite);
+                watch.Dispose();
                 C3SUtilLibElementCBR cb = Card.ElementCallBack;
                 if (cb != null) cb(element, c3sAppearStatus.Disappear);
-            }, null, 1000, 1000);
+            }, null, Timeout.Infinite, Timeout.Infinite);
+            m_watch = watch;
+            watch.Change(1000, 1000);
             return new c3sError();
         }
 
