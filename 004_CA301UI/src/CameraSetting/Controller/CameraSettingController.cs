@@ -6,7 +6,6 @@ using System.IO;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
-using CA301UI.Common.ErrorManager;
 using CA301UI.Common.Controls;
 using CA301UI.CameraSetting.View;
 using System.Runtime.InteropServices;
@@ -87,7 +86,7 @@ namespace CA301UI.CameraSetting.Controller
         private static readonly string EXT_SOUND = ".WAV";
         /// <summary>テーマ名追加文字列</summary>
         private static readonly string THEMENAME_ADD_STRING = @"~";
-        private static readonly string TEMP_FOLDERPATH = Controller.MainWindow_Controller.M_UI_TEMPORARY_PATH + @"MyCamera";
+        private static readonly string TEMP_FOLDERPATH = MainWindow_Controller.M_UI_TEMPORARY_PATH + @"MyCamera";
         private static readonly string TEMP_FILEPATH = TEMP_FOLDERPATH + @"\TempResizeJpeg.JPG";
         private static readonly string IE_EXE_NAME = "IExplore.exe";
         private static readonly string CIG_WEBSITE_NAME = "www.imagegateway.net";
@@ -388,7 +387,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4910_StartImageView.ID);
             if (this.m_stratImageLocalList.Count == 0)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -433,7 +432,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4920_SoundEffectView.ID);
             if (this.m_soundEffectLocalList.Count == 0)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -480,7 +479,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4920_SoundEffectView.ID);
             if (this.m_soundEffectLocalList.Count == 0)
             { 
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -522,7 +521,7 @@ namespace CA301UI.CameraSetting.Controller
             view.TransView(V4930_CameraSetView.ID);
             if (this.m_cameraSetLocalList.Count == 0)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNoData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -585,7 +584,7 @@ namespace CA301UI.CameraSetting.Controller
         {
             startMyCameraFlg = false;
             UIError uiError = new UIError();
-            CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
             lock (m_asyncObj_myCamera)
             {
@@ -595,7 +594,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                uiError = Controller.MainWindow_Controller.m_carpManager.GetCameraContents(out m_itfCamContents);
+                uiError = MainWindow_Controller.m_carpManager.GetCameraContents(out m_itfCamContents);
 
                 if (uiError.IsError)
                 {
@@ -633,7 +632,7 @@ namespace CA301UI.CameraSetting.Controller
         /// <remarks></remarks>
         public void EndMyCamera()
         {
-            CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
             // サウンドプレーヤを破棄した後に、終了処理。
             _StopSound();
@@ -728,7 +727,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                 for (int i = 0; i < m_itfMyCamera.CustomNum; i++)
                 {
                     //カメラ設定へ格納
@@ -782,7 +781,7 @@ namespace CA301UI.CameraSetting.Controller
                 {
                     return;
                 }
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
                 for (int i = 0; i < m_itfMyCamera.CustomNum; i++)
                 {
@@ -902,7 +901,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                 for (int i = 0; i < m_itfMyCamera.CustomNum; i++)
                 {
                     //ファイル名
@@ -1650,7 +1649,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
                 List<StartImageList> lLongHor = new List<StartImageList>();
                 List<StartImageList> vLongHor = new List<StartImageList>();
@@ -1747,7 +1746,7 @@ namespace CA301UI.CameraSetting.Controller
                     return;
                 }
 
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
 
                 List<CameraSetList> lLongHor = new List<CameraSetList>();
                 List<CameraSetList> vLongHor = new List<CameraSetList>();
@@ -1859,7 +1858,7 @@ namespace CA301UI.CameraSetting.Controller
                 return uiError;
             }
             // キャッシュ領域ロック
-            if (C3SUtilNameSpace.C3SUtil.LockFolder(cacheFolderPath, false, ref m_lockStream4MyCamera).IsError)
+            if (C3SUtilNameSpace.C3SUtil.LockFolder(cacheFolderPath, false, out m_lockStream4MyCamera).IsError)
             {
                 uiError.SetError(ErrorComponentID.CARP, UIErrorID.INTERNAL_ERROR);
                 return uiError;
@@ -2139,7 +2138,7 @@ namespace CA301UI.CameraSetting.Controller
                 }
                 _StopSound();
                 UInt32 kindID = (uint)m_viewMode;
-                CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                 FormatError fileCheck = FormatError.None;
 
 
@@ -2200,7 +2199,7 @@ namespace CA301UI.CameraSetting.Controller
                             switch (fileCheck)
                             {
                                 case FormatError.JpegFormatError:
-                                    Controller.MainWindow_Controller.ShowAlertDialog(
+                                    MainWindow_Controller.ShowAlertDialog(
                                         "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                         ErrConfirmManager.IconModeType.Error,
                                         ErrConfirmManager.ButtonModeType.OK);
@@ -2290,7 +2289,7 @@ namespace CA301UI.CameraSetting.Controller
                         fileCheck = _CheckSoundEffect(kindID, refSoundFileStream);
                         if (fileCheck==FormatError.WaveFormatError)
                         {
-                            Controller.MainWindow_Controller.ShowAlertDialog(
+                            MainWindow_Controller.ShowAlertDialog(
                                        "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                        ErrConfirmManager.IconModeType.Error,
                                        ErrConfirmManager.ButtonModeType.OK);
@@ -2402,7 +2401,7 @@ namespace CA301UI.CameraSetting.Controller
                                     sourceFileStreams[0].Dispose();
                                     sourceFileStreams[0] = null;
                                 }
-                                Controller.MainWindow_Controller.ShowAlertDialog(
+                                MainWindow_Controller.ShowAlertDialog(
                                     "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                     ErrConfirmManager.IconModeType.Error,
                                     ErrConfirmManager.ButtonModeType.OK);
@@ -2504,8 +2503,8 @@ namespace CA301UI.CameraSetting.Controller
         /// <returns>FormatError(起動画像形式エラー)</returns>
         private FormatError _CheckStartImage(uint kind, System.IO.FileStream sourceFileStream,out FileStream targetFileStream)
         {
-            CanonCameraContentsService.c3sError tmpError
-                = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError
+                = new C3SUtilNameSpace.c3sError();
 
             targetFileStream = null;
 
@@ -2695,8 +2694,8 @@ namespace CA301UI.CameraSetting.Controller
         /// <returns>取込みデータチェックエラー</returns>
         private FormatError _CheckSoundEffect(uint kind, System.IO.FileStream sourceFileStream)
         {
-            CanonCameraContentsService.c3sError tmpError
-                = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError
+                = new C3SUtilNameSpace.c3sError();
 
             lock (m_asyncObj_myCamera)
             {
@@ -2717,7 +2716,7 @@ namespace CA301UI.CameraSetting.Controller
 
                 //参照規格に当てはまっているかチェックする
                 WaveData waveData = new WaveData();
-                if (waveData.CheckWaveFormat(sourceFileStream, myBufferSize, myItemKindNum, myCamFormatID) != WaveData.MMIOERR.MMSYSERR_NOERROR)
+                if (waveData.CheckWaveFormat(sourceFileStream, myBufferSize, myItemKindNum, myCamFormatID) != WaveData.MMIOERR.NOERROR)
                 {
                     return FormatError.WaveFormatError;
                 }
@@ -2787,7 +2786,7 @@ namespace CA301UI.CameraSetting.Controller
 
             if (tmpFileName != afterString)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                     ErrConfirmManager.IconModeType.Error,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -2801,7 +2800,7 @@ namespace CA301UI.CameraSetting.Controller
             //ユーザーが付けた名前が10バイトより長い場合は名前を変換します
             if (count > THEMENAME_MAX_BYTECOUNT)
             {
-                Controller.MainWindow_Controller.ShowAlertDialog(
+                MainWindow_Controller.ShowAlertDialog(
                     "ErrorDialog_v_Msg_CustomizeTooLongFileName_str",
                     ErrConfirmManager.IconModeType.Warning,
                     ErrConfirmManager.ButtonModeType.OK);
@@ -3113,8 +3112,8 @@ namespace CA301UI.CameraSetting.Controller
         private void _ShowSoundEffectInformationDialog()
         {
             #region 取込先のデータ
-            CanonCameraContentsService.c3sError tmpError
-                = new CanonCameraContentsService.c3sError();
+            C3SUtilNameSpace.c3sError tmpError
+                = new C3SUtilNameSpace.c3sError();
 
             lock (m_asyncObj_myCamera)
             {
@@ -3225,7 +3224,7 @@ namespace CA301UI.CameraSetting.Controller
                     //どっちもあってる
                     if (count == myCamFormatIDs.Length)
                     {
-                        Controller.MainWindow_Controller.ShowAlertDialog(
+                        MainWindow_Controller.ShowAlertDialog(
                             "customizeSpecInfoDlg_v_Label_FileType_str",
                             "customizeSpecInfoDlg_v_Label_QuantizationBit-C_str",
                             "customizeSpecInfoDlg_v_Label_SamplingFrequency-C_str",
@@ -3534,7 +3533,7 @@ namespace CA301UI.CameraSetting.Controller
                         _StopSound();
                         UInt32 kindID = (uint)m_viewMode;
                         UIError uiError = new UIError();
-                        CanonCameraContentsService.c3sError tmpError = new CanonCameraContentsService.c3sError();
+                        C3SUtilNameSpace.c3sError tmpError = new C3SUtilNameSpace.c3sError();
                         FormatError fileCheck = FormatError.None;
                         switch (m_viewMode)
                         {
@@ -3719,7 +3718,7 @@ namespace CA301UI.CameraSetting.Controller
                                     if (fileCheck == FormatError.JpegFormatError ||
                                         fileCheck == FormatError.WaveFormatError)
                                     {
-                                        Controller.MainWindow_Controller.ShowAlertDialog(
+                                        MainWindow_Controller.ShowAlertDialog(
                                            "ErrorDialog_v_Msg_CustomizeNotSupportedData_str",
                                             ErrConfirmManager.IconModeType.Error,
                                                ErrConfirmManager.ButtonModeType.OK);
