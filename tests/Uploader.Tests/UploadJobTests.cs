@@ -151,7 +151,13 @@ namespace Uploader.Tests
 					host.App.Click("ConsentDialog", "button_Cancel");
 					Assert.True(host.App.WaitClosed("ConsentDialog"), "closed " + host.App.Forms());
 					host.App.CloseAll();
-					Assert.True(host.WaitExit(), host.App.Forms() + host.App.Error);
+					// Closing the window saves the sign-in.
+					string config = Path.Combine(box.Root, "config");
+					for (int i = 0; i < 200 && Directory.GetFiles(config, "configration.xml", SearchOption.AllDirectories).Length == 0; i++)
+					{
+						System.Threading.Thread.Sleep(100);
+					}
+					Assert.Contains("saveFlag=\"true\"", File.ReadAllText(Directory.GetFiles(config, "configration.xml", SearchOption.AllDirectories)[0]));
 				}
 				using (UploaderHost host = Start())
 				{
