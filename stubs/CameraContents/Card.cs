@@ -304,8 +304,10 @@ namespace C3SUtilNameSpace
         public c3sError Wait4GroupList()
         {
             if (m_active == null || !Directory.Exists(m_active.Folder)) return new c3sError(c3sErrorID.CS_ERR_DEVICE_NOT_FOUND);
-            foreach (CardGroup g in m_groups ?? new List<CardGroup>()) g.Contents = null;
-            m_groups = Card.Scan(m_active.Folder);
+            // Shots already handed out stay the same objects; shots gone from the card lose the card.
+            Dictionary<string, CardGroup> held = (m_groups ?? new List<CardGroup>()).ToDictionary(g => g.MainPath);
+            foreach (CardGroup g in held.Values) g.Contents = null;
+            m_groups = Card.Scan(m_active.Folder).Select(g => held.TryGetValue(g.MainPath, out CardGroup h) ? h : g).ToList();
             foreach (CardGroup g in m_groups) g.Contents = this;
             return new c3sError();
         }

@@ -101,14 +101,23 @@ namespace CA301UI.Tests
                 .Concat(Atom("mdat", new byte[4096])).ToArray();
         }
 
-        /// <summary>What MainWindow_Controller.Initialize and the splash do: connect, match, list by date.</summary>
+        /// <summary>
+        /// Connect in the program's start order (MainWindow_Controller.Initialize, then the splash in
+        /// App._AsyncRun_Splash), with the destination the settings saved, then list by date.
+        /// </summary>
         private List<int> Connect()
         {
             m_cm = new CarpManager();
             Assert.False(m_cm.Initialize().IsError);
-            Assert.False(m_cm.AddCamera(null, Path.Combine(m_root, "Cache") + Path.DirectorySeparatorChar).IsError);
             Assert.False(m_cm.SetTransPath(m_dest).IsError);
+            Assert.False(m_cm.AddCamera(null, Path.Combine(m_root, "Cache") + Path.DirectorySeparatorChar).IsError);
+            m_cm.SetSubFolderType(MainWindow_Controller.m_appSettings.subFolderNameType);
+            Assert.False(m_cm.RegisterTransProgressCB((kind, size, totalSize, count, totalCount, sender) => { }).IsError);
+            m_cm.GetTotalGroupCount();
+            CarpManager.MEMORYCARD_STATE card;
+            m_cm.GetCardState(out card);
             Assert.False(m_cm.Wait4TransMatching().IsError);
+            Assert.False((m_cm.AppliMode == CarpManager.AppMode.Mode_A ? m_cm.Wait4Fragment() : m_cm.Wait4FragmentEx()).IsError);
             List<string> names;
             List<int> counts;
             int total;
@@ -195,6 +204,14 @@ namespace CA301UI.Tests
             Assert.False(File.Exists(Path.Combine(dcim, "IMG_0001.CR2")));      // the whole shot goes
             Assert.True(File.Exists(Path.Combine(dcim, "IMG_0002.JPG")));
             Assert.Equal(3, m_cm.GetTotalGroupCount());
+
+            // In the other modes RemoveGroup lifts the protection first, then deletes.
+            File.WriteAllText(Path.Combine(m_card, "MISC", "CAMERA.TXT"), "Generation=7\n");
+            m_cm.Uninitialize();
+            Connect();
+            Assert.True(m_cm.IsProtect(IndexOf("IMG_0002.JPG")));
+            Assert.False(m_cm.RemoveGroup(new List<int> { IndexOf("IMG_0002.JPG") }, null, out removed).IsError);
+            Assert.False(File.Exists(Path.Combine(dcim, "IMG_0002.JPG")));
         }
 
         [Fact]
@@ -298,6 +315,7 @@ namespace CA301UI.Tests
         public void CancelledTransferStopsAndLeavesNoPartialFile()
         {
             Connect();
+            m_cm.UnregisterTransProgressCB();
             m_cm.RegisterTransProgressCB((kind, done, total, count, totalCount, sender) =>
             {
                 if (kind == CarpManager.ProgressKind.Doing) m_cm.CancelAutoTransfer();
