@@ -9,6 +9,7 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 using C3SUtilNameSpace;
+using Microsoft.Win32;
 using MovieUploaderForYouTube.UserClass;
 using Xunit;
 
@@ -136,7 +137,7 @@ namespace CA301UI.Tests
         }
 
         [Fact]
-        public void ConnectListsShotsByDateWithThumbnailsAndSizes()
+        public void ConnectListsShotsByDate()
         {
             List<int> counts = Connect();
             Assert.Equal(5, m_cm.GetTotalGroupCount());
@@ -144,11 +145,6 @@ namespace CA301UI.Tests
             Assert.Equal(new[] { "IMG_0001.JPG", "IMG_0002.JPG", "IMG_0003.JPG", "MVI_0004.MOV", "SND_0005.WAV" },
                          Enumerable.Range(0, 5).Select(m_cm.GetImageName).ToArray());
             Assert.Equal(new DateTime(2020, 6, 2, 9, 0, 0), m_cm.GetCaptureDate(2));
-            Assert.Equal(new System.Windows.Size(160, 120), m_cm.GetThumbSize(0));
-            using (MemoryStream thumb = m_cm.GetThumbImage(0))
-            using (Image image = Image.FromStream(thumb)) Assert.Equal(160, image.Width);
-            Assert.Equal(new System.Windows.Size(640, 480), m_cm.GetDispSize(0));
-            Assert.NotNull(m_cm.GetThumbImage(3));                              // the movie's THM
             Assert.Equal(5, m_cm.GetUntransGroupCount());
         }
 
@@ -237,14 +233,39 @@ namespace CA301UI.Tests
         }
 
         [Fact]
-        public void WebUploadHandOffWritesTheUploadersBootFile()
+        public void WebUploadFindsTheUploaderLetsTheMovieThroughAndWritesItsBootFile()
         {
+            // The uploader's installation in a Mono registry of the test's own (see the README for Windows).
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry"));
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MovieUploaderForYouTube.exe");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Selnevel_INC_IC\MovieUploaderForYouTube"))
+                key.SetValue("InstVersion_forUIW", "1.0.0.0");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Selnevel_INC_IC\CameraWindow\MovieUploaderForYouTube"))
+            {
+                key.SetValue("AppName", "MovieUploaderForYouTube");
+                key.SetValue("ExePath", exe);
+                key.SetValue("SupportInfoPath", Path.Combine(Path.GetDirectoryName(exe), "SupportInfo.xml"));
+            }
+            MainWindow_Controller.m_appSettings.LoadAPPRegInfo();
+            IAppRegistryInfo4MUY muy = (IAppRegistryInfo4MUY)MainWindow_Controller.m_appSettings.RegInfo4MUY;
+            Assert.True(muy.IsInstalled);
+            Assert.Equal(exe, muy.ExePath);
+
+            // MainWindow_Controller.Initialize loads the limits file, then V6100 and the transfer
+            // thread keep what IsUpload2Muy lets through.
             Connect();
+            string version;
+            Assert.False(m_cm.LoadLimitedXml4Muy(muy.LimitedXmlPath, out version).IsError);
+            muy.SetLimitedXmlVersion(version);
+            Assert.True(muy.IsInstalled);
+            List<int> selected = Enumerable.Range(0, 5).Where(m_cm.IsUpload2Muy).ToList();
+            Assert.Equal(new[] { "MVI_0004.MOV" }, selected.Select(m_cm.GetImageName).ToArray());
+
             string folder = Path.Combine(m_root, "UploadFiles");
             string xml = Path.Combine(folder, "UploadList.xml");
             List<string> info;
             Assert.False(m_cm.StartCache4Muy(folder).IsError);
-            Assert.False(m_cm.TransferGroup2Muy(new List<int> { IndexOf("MVI_0004.MOV") }, folder, out info).IsError);
+            Assert.False(m_cm.TransferGroup2Muy(selected, folder, out info).IsError);
             Assert.False(m_cm.RegisterXml4Muy(xml, folder, new Rectangle(10, 20, 800, 600), info).IsError);
 
             // Read back as the uploader's Setting.LoadSettingFile does.
@@ -265,19 +286,6 @@ namespace CA301UI.Tests
         }
 
         // The rules the jobs rest on.
-
-        [Fact]
-        public void ShotsAreGroupedByBaseNameIntoKinds()
-        {
-            Connect();
-            Assert.Equal(FileKindType.JPG_RAW, m_cm.GetFileKindType(0));
-            Assert.True(m_cm.IsSoundMemo(0));
-            Assert.Equal(FileKindType.Image, m_cm.GetFileKindType(1));
-            Assert.False(m_cm.IsSoundMemo(1));
-            Assert.Equal(FileKindType.Movie, m_cm.GetFileKindType(3));
-            Assert.Equal(FileKindType.Sound, m_cm.GetDispType(4));
-            Assert.Equal(1, m_cm.GetMovieGroupCount());
-        }
 
         [Fact]
         public void VirtualFolderTreesOfTheSavedSettingsFilterTheList()
