@@ -68,7 +68,7 @@ namespace MDPAxLib
 		{
 			base.OnMouseDoubleClick(e);
 			if (MouseButtons.Left == e.Button && null != LButtonDoubleClick) {
-				LButtonDoubleClick(this, new MDPEventArgs(WinMsg.WM_LBUTTONDBLCLK));
+				LButtonDoubleClick(this, new MDPEventArgs());
 			}
 		}// method OnMouseDoubleClick()
 

@@ -8,9 +8,6 @@ namespace CA301UI
         /// <summary>インストール済みか</summary>
         bool IsInstalled { get; }
 
-        /// <summary>アプリケーション名</summary>
-        string ApplicationName { get; }
-
         /// <summary>実行ファイルパス</summary>
         string ExePath { get; }
     }

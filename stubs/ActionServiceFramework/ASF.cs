@@ -129,8 +129,8 @@ namespace ActionServiceFramework
 		private asfProgressCallBack m_callBack;
 		private Account m_account;
 
-		public string DeveloperKey { set; get; }
-		public string ClientID { set; get; }
+		public string DeveloperKey { set { } }
+		public string ClientID { set { } }
 		public int Timeout { set; get; }
 		public string ApplicationID { set; get; }
 

@@ -17,7 +17,7 @@ namespace DeviceAbsorptionLayer
     /// <summary>Object format of a file on the card.</summary>
     public enum PTPObjectFormat : ushort
     {
-        PTP_OFC_UNKNOWN = 0x3000, UNKNOWN = PTP_OFC_UNKNOWN,
+        PTP_OFC_UNKNOWN = 0x3000,
         PTP_OFC_ARCH = 0x3001,
         PTP_OFC_WAV = 0x3008, WAV = PTP_OFC_WAV,
         PTP_OFC_MP3 = 0x3009,
@@ -50,8 +50,7 @@ namespace C3SUtilNameSpace
 
     public enum c3sErrorID
     {
-        CS_ERR_OK = 0,
-        CS_ERR_FOLDER_ACCESS_FAILED,
+        CS_ERR_FOLDER_ACCESS_FAILED = 1,
         CS_ERR_NO_SUFFICIENT_DISK_SPACE,
         CS_ERR_OPERATION_CANCELED,
         CS_ERR_TRANSFER_COUNT_OVER,
@@ -62,7 +61,7 @@ namespace C3SUtilNameSpace
         CS_ERR_DEVICE_NOT_FOUND,
     }
 
-    public enum c3sErrorComponentID { CS_ERR_COM_NONE = 0, CS_ERR_COM_CODE_UTILITY, CS_ERR_COM_MDP }
+    public enum c3sErrorComponentID { CS_ERR_COM_CODE_UTILITY = 1, CS_ERR_COM_MDP }
 
     public static class CS_COM_CODE_UTIL_ERR_ID
     {
@@ -83,8 +82,8 @@ namespace C3SUtilNameSpace
 
     public enum caCameraDOFunc { DO_TRANSFERRED = 1, DO_UPDATED }
     public enum caGenerationCamera { DigitalCamera = 0, DigitalVideoCamera }
-    public enum caBatteryKind { Unknown = 0, AC, Battery }
-    public enum caBatteryLevel { Unknown = 0, Empty, Low, Half, Full }
+    public enum caBatteryKind { Unknown = 0, AC }
+    public enum caBatteryLevel { Unknown = 0, Empty, Half, Full }
     public enum caCardType : byte { Unknown = 0, Cf = 1, Sd = 2, Dv = 3 }
     public enum c3sMediaAccessCapability { W = 0, R, DLT }
     public enum c3sStreamType { PCDest = 0 }

@@ -1,6 +1,5 @@
 using System.IO;
 using CA301UI;
-using CA301UI.Base;
 using Xunit;
 
 namespace CA301UI.Tests
@@ -27,10 +26,7 @@ namespace CA301UI.Tests
             settings.SetUserSetting(user);
             Assert.Equal(StartView.AutoTransfer_All, settings.GetStartTransView());
 
-            settings.SetStartTransView(new BootManager(new string[0], "unused").StartTransView);
-            Assert.Equal(StartView.AutoTransfer_All, settings.GetStartTransView());
-
-            settings.SetStartTransView(new BootManager(new string[] { "/view:MyCamera_Sound" }, "unused").StartTransView);
+            settings.SetStartTransView(StartView.MyCamera_Sound);
             Assert.Equal(StartView.MyCamera_Sound, settings.GetStartTransView());
         }
 

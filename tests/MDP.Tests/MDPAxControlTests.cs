@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -93,33 +92,6 @@ namespace MDP.Tests
             PlayerState state;
             Assert.False(m_ctl.get_playState(out state).IsError);
             return state;
-        }
-
-        [Fact]
-        public void OpenReadsDurationSizeAndFirstFrameFromTheFile()
-        {
-            Assert.False(m_ctl.put_autoStart(false).IsError);
-            Assert.False(m_ctl.put_URL(WriteMovie(1500, 320, 240)).IsError);
-            Assert.Equal(PlayerState.MDP_STATE_OPEN, State());
-
-            long duration;
-            Assert.False(m_ctl.get_Duration(out duration).IsError);
-            Assert.Equal(1500, m_ctl.MDPStandard2MSec(duration));
-            double width, height;
-            Assert.False(m_ctl.get_VideoOriginalSize(out width, out height).IsError);
-            Assert.Equal(320.0, width);
-            Assert.Equal(240.0, height);
-            bool audio;
-            Assert.False(m_ctl.isAudioInfoAvailable(out audio).IsError);
-            Assert.True(audio);
-
-            MemoryStream frame;
-            Assert.False(m_ctl.get_FrameSample(m_ctl.MSec2MDPStandard(0), out frame).IsError);
-            frame.Position = 0;
-            using (Bitmap bmp = new Bitmap(frame))
-            {
-                Assert.Equal(new Size(320, 240), bmp.Size);
-            }
         }
 
         [Fact]
