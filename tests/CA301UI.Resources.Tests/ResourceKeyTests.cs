@@ -20,7 +20,11 @@ namespace CA301UI.Resources.Tests
         static readonly string Src = Path.Combine(Project, "src");
 
         static readonly Regex LookupRx = new Regex(
-            @"(?:(?<recv>[A-Za-z_]\w*(?:\.[A-Za-z_]\w*)*)\s*\.\s*)?(?<!\w)(?:(?:Try)?FindResource\s*\(\s*""(?<key>[^""]*)""\s*\)|Resources\s*\[\s*""(?<key>[^""]*)""\s*\])(?:\s*\)?\s*(?:as|is)\s+(?<type>[\w\.]+))?");
+            @"(?:\(\s*(?<type>[\w\.]+)\s*\)\s*)?(?:(?<recv>[A-Za-z_]\w*(?:\.[A-Za-z_]\w*)*)\s*\.\s*)?(?<!\w)(?:(?:Try)?FindResource\s*\(\s*(?:""(?<key>[^""]*)""|(?<var>[A-Za-z_]\w*))\s*\)|Resources\s*\[\s*""(?<key>[^""]*)""\s*\])(?:\s*\)?\s*(?:as|is)\s+(?<type>[\w\.]+))?");
+        // "x.RenderTransform as TransformGroup).Children[3] as TranslateTransform" and the (TransformGroup) cast form.
+        static readonly Regex TransformCastRx = new Regex(
+            @"(?<recv>[\w\.]+)\.RenderTransform\s*(?:as\s+TransformGroup\s*)?\)\s*\.\s*Children\s*\[\s*(?<n>\d+)\s*\]\s*\)?\s*as\s+(?<type>\w+)");
+        static readonly Regex TransformPathRx = new Regex(@"^\(UIElement\.RenderTransform\)\.(?:\(TransformGroup\.Children\)\[(?<n>\d+)\]\.)?\((?<type>\w+)\.");
         // Keys handed over in variables: alert message keys (ShowAlertDialog, ErrConfirmDataWK) and
         // storyboard names chosen before the lookup.
         static readonly Regex LooseKeyRx = new Regex(@"(?<!Name\s*=\s*)""(?<key>[A-Za-z0-9]+_v_[\w\-+.]+|[A-Za-z]\w*Storyboard)""");
@@ -78,8 +82,9 @@ namespace CA301UI.Resources.Tests
         }
 
         /// <summary>
-        /// Loading a XAML throws on a StaticResource it can't find, and Storyboard.Begin(this) on a
-        /// TargetName that names no element of the view.
+        /// Loading a XAML throws on a StaticResource it can't find (a key of the file is found only
+        /// above the reference, in resources of an enclosing element), and Storyboard.Begin(this) on
+        /// a TargetName that names no element of the view or lacks the RenderTransform it animates.
         /// </summary>
         [Fact]
         public void XamlReferencesResolveInTheirFile()
@@ -87,23 +92,79 @@ namespace CA301UI.Resources.Tests
             var app = new Xaml(Path.Combine(Src, "App.xaml")).KeysFor(null);
             var faults = new List<string>();
             foreach (var file in Directory.GetFiles(Src, "*.xaml", SearchOption.AllDirectories)) {
-                var doc = XDocument.Load(file);
-                var names = new HashSet<string>(doc.Descendants().SelectMany(e => new[] { (string)e.Attribute(X + "Name"), (string)e.Attribute("Name") })
-                    .Where(n => n != null));
-                var keys = new HashSet<string>(doc.Descendants().Select(e => (string)e.Attribute(X + "Key")).Where(k => k != null));
-                foreach (var target in doc.Descendants().Select(e => (string)e.Attribute("Storyboard.TargetName")).Where(t => t != null)) {
-                    if (!names.Contains(target)) {
-                        faults.Add(file.Substring(Src.Length + 1) + ": TargetName " + target);
+                var xaml = new Xaml(file);
+                var doc = xaml.Doc;
+                var keys = doc.Descendants().Where(e => e.Attribute(X + "Key") != null).ToList();
+                foreach (var a in doc.Descendants().Where(e => e.Attribute("Storyboard.TargetName") != null)) {
+                    var target = xaml.Element((string)a.Attribute("Storyboard.TargetName"));
+                    Match path = TransformPathRx.Match((string)a.Attribute("Storyboard.TargetProperty") ?? "");
+                    if (target == null || path.Success && !HasTransform(target, path.Groups["n"].Success ? int.Parse(path.Groups["n"].Value) : -1, path.Groups["type"].Value)) {
+                        faults.Add(file.Substring(Src.Length + 1) + ": TargetName " + (string)a.Attribute("Storyboard.TargetName") + " " + path.Value);
                     }
                 }
-                foreach (Match m in Regex.Matches(File.ReadAllText(file), @"\{(?:Static|Dynamic)Resource\s+(?:ResourceKey=)?([^}\s]+)\s*\}")) {
-                    if (!keys.Contains(m.Groups[1].Value) && !app.ContainsKey(m.Groups[1].Value)) {
-                        faults.Add(file.Substring(Src.Length + 1) + ": " + m.Value);
+                var refs = doc.Descendants().SelectMany(e => e.Attributes().Select(a => Tuple.Create(e, a.Value))
+                    .Concat(new[] { Tuple.Create(e, Regex.IsMatch(e.Name.LocalName, "^(Static|Dynamic)Resource$") ? "{" + e.Name.LocalName + " " + (string)e.Attribute("ResourceKey") + "}" : "") }));
+                foreach (var r in refs) {
+                    foreach (Match m in Regex.Matches(r.Item2, @"\{(Static|Dynamic)Resource\s+(?:ResourceKey=)?([^}\s]+)\s*\}")) {
+                        string key = m.Groups[2].Value;
+                        var defs = keys.Where(d => (string)d.Attribute(X + "Key") == key);
+                        if (m.Groups[1].Value == "Static") {
+                            defs = defs.Where(d => d.IsBefore(r.Item1) && Owner(d).DescendantsAndSelf().Contains(r.Item1));
+                        }
+                        if (!defs.Any() && !app.ContainsKey(key)) {
+                            faults.Add(file.Substring(Src.Length + 1) + ": " + m.Value);
+                        }
                     }
                 }
             }
 
             Assert.True(faults.Count == 0, "XAML references that resolve nowhere:\n" + string.Join("\n", faults));
+        }
+
+        /// <summary>
+        /// The list controllers take child n of the TransformGroup of their canvas and of every
+        /// element they place (CreateCtrl); an element without it throws as the view is built. The
+        /// rotations take key frame k of animation n of the storyboard they just looked up.
+        /// </summary>
+        [Fact]
+        public void ElementsAndStoryboardsHaveTheShapeTheCodeCasts()
+        {
+            var xamls = Directory.GetFiles(Src, "*.xaml", SearchOption.AllDirectories)
+                .Select(p => new Xaml(p)).Where(x => x.ClassName != null).ToDictionary(x => x.ClassName);
+            var faults = new List<string>();
+            foreach (var file in CodeFiles()) {
+                string code = StripComments(File.ReadAllText(file));
+                foreach (Match m in TransformCastRx.Matches(code)) {
+                    string recv = Regex.Replace(m.Groups["recv"].Value, @"^this\.", "");
+                    var moved = recv == "CtrlInstance" || recv == "m_frameWkElement"
+                        ? Regex.Matches(code, @"CreateCtrl\s*\(\s*\w+\s*,\s*(\w+)\s*,").Cast<Match>().Select(c => c.Groups[1])
+                        : new[] { m.Groups["recv"] };
+                    foreach (var v in moved) {
+                        string elem;
+                        string type = ResolveType(code, Regex.Replace(v.Value, @"^this\.", ""), v.Index, out elem);
+                        XElement x = type != null && xamls.ContainsKey(type) ? xamls[type].Element(elem) : null;
+                        if (x == null || !HasTransform(x, int.Parse(m.Groups["n"].Value), m.Groups["type"].Value)) {
+                            faults.Add(file.Substring(Src.Length + 1) + ":" + (code.Take(m.Index).Count(c => c == '\n') + 1) + " " + v.Value + " (" + type + ")");
+                        }
+                    }
+                }
+            }
+            foreach (var l in Lookups(false)) {
+                var assigned = Regex.Match(l.Code.Substring(Math.Max(0, l.Index - 200), Math.Min(200, l.Index)), @"(\w+)\s*=\s*[\w\.]*$");
+                var scope = l.Scopes.FirstOrDefault(s => s.ContainsKey(l.Key));
+                string after = l.Code.Substring(l.Index);
+                after = after.Substring(0, Math.Max(0, after.IndexOfAny(new[] { '{', '}' })));
+                foreach (Match c in Regex.Matches(after, @"\b" + assigned.Groups[1].Value + @"\.Children\s*\[\s*(\d+)\s*\][\s\)]*(?:as\s+\w+[\s\)]*)?\.\s*KeyFrames[\s\)]*\[\s*(\d+)\s*\]")) {
+                    var anims = scope == null ? new List<XElement>() : scope[l.Key].Elements().ToList();
+                    int n = int.Parse(c.Groups[1].Value);
+                    if (!assigned.Success || n >= anims.Count || !anims[n].Name.LocalName.EndsWith("UsingKeyFrames")
+                        || anims[n].Elements().Count() <= int.Parse(c.Groups[2].Value)) {
+                        faults.Add(l.At + ": " + c.Value);
+                    }
+                }
+            }
+
+            Assert.True(faults.Count == 0, "elements and storyboards without the shape the code casts:\n" + string.Join("\n", faults));
         }
 
         [Fact]
@@ -158,6 +219,7 @@ namespace CA301UI.Resources.Tests
 
                 foreach (Match m in LookupRx.Matches(code)) {
                     taken.Add(m.Groups["key"].Index - 1);
+                    var keys = m.Groups["var"].Success ? JoinedKeys(code, m.Groups["var"].Value, m.Index) : new[] { m.Groups["key"].Value };
                     string recv = m.Groups["recv"].Success ? m.Groups["recv"].Value : "this";
                     var scopes = new List<Dictionary<string, XElement>>();
                     string where;
@@ -177,26 +239,62 @@ namespace CA301UI.Resources.Tests
                         }
                     }
                     scopes.Add(app);
-                    yield return Make(name, code, m, where, scopes, m.Groups["type"].Success ? m.Groups["type"].Value : null);
+                    foreach (string key in keys) {
+                        yield return Make(name, code, m, key, where, scopes, m.Groups["type"].Success ? m.Groups["type"].Value : null);
+                    }
                 }
 
                 if (loose) {
                     var scopes = ownScopes.Concat(new[] { app }).ToList();
                     foreach (Match m in LooseKeyRx.Matches(code)) {
                         if (!taken.Contains(m.Index)) {
-                            yield return Make(name, code, m, string.Join("/", own), scopes, null);
+                            yield return Make(name, code, m, m.Groups["key"].Value, string.Join("/", own), scopes, null);
                         }
                     }
                 }
             }
         }
 
-        static Lookup Make(string file, string code, Match m, string where, List<Dictionary<string, XElement>> scopes, string castType)
+        static Lookup Make(string file, string code, Match m, string key, string where, List<Dictionary<string, XElement>> scopes, string castType)
         {
             return new Lookup {
-                Key = m.Groups["key"].Value, CastType = castType, Code = code, Index = m.Index, Scopes = scopes,
-                At = file + ":" + (code.Take(m.Index).Count(c => c == '\n') + 1) + " " + m.Groups["key"].Value + " on " + where,
+                Key = key, CastType = castType, Code = code, Index = m.Index, Scopes = scopes,
+                At = file + ":" + (code.Take(m.Index).Count(c => c == '\n') + 1) + " " + key + " on " + where,
             };
+        }
+
+        /// <summary>
+        /// The keys a variable holds at a lookup when its last assignment joins string literals,
+        /// e.g. (a ? "x" : "y") + "_Storyboard"; none when a part of it holds no literal.
+        /// </summary>
+        static IEnumerable<string> JoinedKeys(string code, string variable, int before)
+        {
+            Match m = Regex.Matches(code.Substring(0, before), @"(?<![\w\.])" + variable + @"\s*=(?!=)([^;]*);").Cast<Match>().LastOrDefault();
+            IEnumerable<string> keys = new[] { "" };
+            foreach (string part in m == null ? new[] { "" } : Regex.Split(m.Groups[1].Value, @"\+(?=(?:[^""]*""[^""]*"")*[^""]*$)")) {
+                var literals = Regex.Matches(part, @"""([^""]*)""").Cast<Match>().Select(l => l.Groups[1].Value).ToList();
+                keys = keys.SelectMany(k => literals.Select(l => k + l)).ToList();
+            }
+            return keys;
+        }
+
+        /// <summary>The element's RenderTransform is type (child &lt; 0), or a TransformGroup whose child'th child is.</summary>
+        static bool HasTransform(XElement element, int child, string type)
+        {
+            XElement t = element.Elements().Where(c => c.Name.LocalName.EndsWith(".RenderTransform")).SelectMany(c => c.Elements()).FirstOrDefault();
+            var parts = t == null ? new List<XElement>() : child < 0 ? new List<XElement> { t }
+                : t.Name.LocalName == "TransformGroup" ? t.Elements().ToList() : new List<XElement>();
+            return Math.Max(child, 0) < parts.Count && parts[Math.Max(child, 0)].Name.LocalName == type;
+        }
+
+        /// <summary>The element whose resources hold a keyed resource: its references must lie inside it.</summary>
+        static XElement Owner(XElement resource)
+        {
+            XElement dict = resource.Parent;
+            if (dict.Name.LocalName == "ResourceDictionary" && dict.Parent != null) {
+                dict = dict.Parent;
+            }
+            return dict.Name.LocalName.EndsWith(".Resources") ? dict.Parent : dict;
         }
 
         /// <summary>
@@ -304,6 +402,7 @@ namespace CA301UI.Resources.Tests
             readonly string m_path;
             readonly XDocument m_doc;
             public readonly string ClassName;
+            public XDocument Doc { get { return m_doc; } }
 
             public Xaml(string path)
             {
@@ -316,9 +415,7 @@ namespace CA301UI.Resources.Tests
             /// <summary>Nearest resources first, as FindResource walks up from the element.</summary>
             public Dictionary<string, XElement> KeysFor(string element)
             {
-                XElement start = element == null ? m_doc.Root
-                    : m_doc.Root.DescendantsAndSelf().FirstOrDefault(e =>
-                        (string)e.Attribute(X + "Name") == element || (string)e.Attribute("Name") == element);
+                XElement start = Element(element);
                 var keys = new Dictionary<string, XElement>();
                 for (XElement e = start; e != null; e = e.Parent) {
                     foreach (var res in e.Elements().Where(c => c.Name.LocalName.EndsWith(".Resources"))) {
@@ -328,6 +425,13 @@ namespace CA301UI.Resources.Tests
                     }
                 }
                 return keys;
+            }
+
+            /// <summary>The root, or the element of that name.</summary>
+            public XElement Element(string name)
+            {
+                return name == null ? m_doc.Root : m_doc.Root.DescendantsAndSelf().FirstOrDefault(e =>
+                    (string)e.Attribute(X + "Name") == name || (string)e.Attribute("Name") == name);
             }
 
             static void Collect(XElement e, string dir, Dictionary<string, XElement> keys)
