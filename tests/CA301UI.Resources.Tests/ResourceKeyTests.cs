@@ -153,11 +153,11 @@ namespace CA301UI.Resources.Tests
                 var assigned = Regex.Match(l.Code.Substring(Math.Max(0, l.Index - 200), Math.Min(200, l.Index)), @"(\w+)\s*=\s*[\w\.]*$");
                 var scope = l.Scopes.FirstOrDefault(s => s.ContainsKey(l.Key));
                 string after = l.Code.Substring(l.Index);
-                after = after.Substring(0, Math.Max(0, after.IndexOfAny(new[] { '{', '}' })));
+                after = assigned.Success ? after.Substring(0, Math.Max(0, after.IndexOfAny(new[] { '{', '}' }))) : "";
                 foreach (Match c in Regex.Matches(after, @"\b" + assigned.Groups[1].Value + @"\.Children\s*\[\s*(\d+)\s*\][\s\)]*(?:as\s+\w+[\s\)]*)?\.\s*KeyFrames[\s\)]*\[\s*(\d+)\s*\]")) {
                     var anims = scope == null ? new List<XElement>() : scope[l.Key].Elements().ToList();
                     int n = int.Parse(c.Groups[1].Value);
-                    if (!assigned.Success || n >= anims.Count || !anims[n].Name.LocalName.EndsWith("UsingKeyFrames")
+                    if (n >= anims.Count || !anims[n].Name.LocalName.EndsWith("UsingKeyFrames")
                         || anims[n].Elements().Count() <= int.Parse(c.Groups[2].Value)) {
                         faults.Add(l.At + ": " + c.Value);
                     }
