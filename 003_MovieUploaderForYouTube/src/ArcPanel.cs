@@ -80,7 +80,6 @@ namespace MovieUploaderForYouTube {
         /// コントロールの背景終了色を取得または設定します。
         /// </summary>
         [Category("表示"),
-        DefaultValue(typeof(Color), "White"),
         Description("コントロールの背景終了色を取得または設定します。")]
         public Color BackColor2 {
             get {
@@ -173,7 +172,7 @@ namespace MovieUploaderForYouTube {
             base.BackColor = Color.Transparent;
             base.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this._BorderColor = Color.Black;
-            this._BorderStyle = BorderStyle.Solid;
+            this._BorderStyle = BorderStyle.None;
             this._BorderWidth = 1;
             this._Curvature = 0;
             this._RectStyle = RectStyle.ALL;
@@ -251,8 +250,8 @@ namespace MovieUploaderForYouTube {
 
                         //角を丸くして描画
                         GraphicsPath oPath = new GraphicsPath();
-                        // For ALL, CloseFigure closes the path. The other styles leave the figure
-                        // open, and FillPath still fills it as if it were closed.
+                        // The figure is closed after the switch for every style, so both FillPath
+                        // and DrawPath work on a closed outline.
                         oPath.StartFigure();
 
                         switch (this._RectStyle) {
@@ -320,6 +319,7 @@ namespace MovieUploaderForYouTube {
 
                                 break;
                         }
+                        oPath.CloseFigure();
 
                         // The brush always spans the whole client rectangle, so the gradient runs
                         // across the full control even though only the path area is filled.
@@ -332,6 +332,7 @@ namespace MovieUploaderForYouTube {
                         pe.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
                         pe.Graphics.DrawPath(oPen, oPath);
                         pe.Graphics.SmoothingMode = OldMode;
+                        oPath.Dispose();
                     }
                 }
             }
