@@ -39,7 +39,7 @@ namespace MovieUploaderForYouTube
                 info.IsThumb = true;
                 // Builds the thumbnail path from the movie's folder and base name, so D:\clip.avi
                 // gives D:\clip.thm.
-                info.ParseFilePath = System.IO.Path.GetDirectoryName(_path) + @"\" + System.IO.Path.GetFileNameWithoutExtension(_path) + ".thm";
+                info.ParseFilePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(_path), System.IO.Path.GetFileNameWithoutExtension(_path) + ".thm");
                 info.IsNeedIplParse =true;
             }
             return info;
