@@ -345,13 +345,6 @@ namespace MovieUploaderForYouTube
 			Int32 dwFlags);
 		
 		// ---------------------------------------------------------------------
-		// Kernel API to close a handle, please refer to the SDK document about
-		// an argument.
-		// ---------------------------------------------------------------------
-		[DllImport("Kernel32.dll", EntryPoint = "CloseHandle")]
-		private static extern bool CloseHandle(IntPtr hObject);
-		
-		// ---------------------------------------------------------------------
 		// DLL name.
 		// ---------------------------------------------------------------------
 		private const string USER32DLL = "user32.dll";
@@ -1951,12 +1944,6 @@ namespace MovieUploaderForYouTube
 			// is dropped with them.
 			LIPL.Uninitialize();
 			m_itfExifParser = null;
-			
-			// Close a handle to Established-Send-Message.
-			if (HWND_BROADCAST != IntPtr.Zero)
-			{
-				CloseHandle(this.HWND_BROADCAST);
-			}
 		}
 		
 		// ---------------------------------------------------------------------
@@ -2448,6 +2435,7 @@ namespace MovieUploaderForYouTube
 				uie.SetError(ErrorComponentID.UI, UIErrorID.ERR_WRONG_BROWSER_SETTING);
 				eDialog.SetDialog(uie);
 				eDialog.ShowDialog_custom();
+				eDialog.Dispose();
 			}
 		}
 		
@@ -2709,7 +2697,7 @@ namespace MovieUploaderForYouTube
 					return;
 				}
 				// Exchange of the error image.
-				if (exifData.IsValidData == false || exifData == null || ret.IsError)
+				if (exifData == null || exifData.IsValidData == false || ret.IsError)
 				{
 					// File data is broken.
 					return;
@@ -2748,7 +2736,10 @@ namespace MovieUploaderForYouTube
 							}
 							else
 							{
-								bmp = Image.FromStream(inStream);
+								using (Image src = Image.FromStream(inStream))
+								{
+									bmp = new Bitmap(src);
+								}
 							}
 							work.Thumnail = bmp;
 						}
@@ -3220,6 +3211,7 @@ namespace MovieUploaderForYouTube
 
 				eDialog.SetDialog(uiErr);
 				eDialog.ShowDialog_custom();
+				eDialog.Dispose();
 				((Form)sender).Visible = true;	// Return.
 				
 				flag = false;
@@ -3285,6 +3277,7 @@ namespace MovieUploaderForYouTube
 			
 			ConsentDialog cDialog = new ConsentDialog(m_dmc.isLONG_STRING_MODE, category);
 			DialogResult ret1 = cDialog.ShowDialog();
+			cDialog.Dispose();
 			
 			if (ret1 == DialogResult.OK)
 			{
@@ -3376,6 +3369,7 @@ namespace MovieUploaderForYouTube
 				{
 					m_sendComplete.WebOpenFlag = "false";
 				}
+				cmpDialog.Dispose();
 				
 				// When starting it from CW. Application end.
 				if (m_bm.BootType == BootManager.BootTypes.OTHER && 
@@ -3717,6 +3711,7 @@ namespace MovieUploaderForYouTube
 		{
 			VersionDialog vDialog = new VersionDialog(m_dmc.isLONG_STRING_MODE);
 			vDialog.ShowDialog();
+			vDialog.Dispose();
 		}
 		
 		// ---------------------------------------------------------------------
@@ -3957,7 +3952,11 @@ namespace MovieUploaderForYouTube
 						m_progressDlg.UpdateInfo(i, j, m_uploadData);
 						
 						// Execute updating.
-						if (!File.Exists(executeObject.FilePath))
+						if (executeObject == null)
+						{
+							asfErr.SetError(ServiceComponentID.COMP_APP, BaseAppErrorID.APP_INTERNAL_ERROR);
+						}
+						else if (!File.Exists(executeObject.FilePath))
 						{
 							// A file deleted since it was added fails with FILE_IS_UNUSABLE
 							// without calling the service; an exception from the service becomes
@@ -4773,6 +4772,7 @@ namespace MovieUploaderForYouTube
 				}
 				ret = true;
 			}
+			log.Dispose();
 			// Runs even when the dialog is cancelled, refreshing the login label, the upload
 			// button and the edit pane.
 			UpdateControl(UIState.UISTATE_LOGINED);

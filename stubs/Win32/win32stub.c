@@ -1,10 +1,10 @@
 /*
  * Stand-in, for Mono on Linux, for the Windows DLL entry points that the uploader calls and Mono
- * lacks (user32.dll RegisterWindowMessage and SendNotifyMessage, Kernel32.dll CloseHandle).
+ * lacks (user32.dll RegisterWindowMessage and SendNotifyMessage).
  * The uploader's MovieUploaderForYouTube.exe.config maps them here with dllmap.
  * RegisterWindowMessage gives every process the same id for the same name (case-insensitive,
  * as on Windows), in the range 0xC000-0xFFFF. There are no windows of other processes to notify
- * and no kernel handles here, so the other two only report success.
+ * here, so SendNotifyMessage only reports success.
  */
 #include <ctype.h>
 #include <stdint.h>
@@ -22,11 +22,6 @@ unsigned int RegisterWindowMessage(const char *name)
 }
 
 intptr_t SendNotifyMessage(intptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam)
-{
-	return 1;
-}
-
-int CloseHandle(intptr_t handle)
 {
 	return 1;
 }
