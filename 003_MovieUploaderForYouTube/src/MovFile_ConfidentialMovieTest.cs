@@ -99,8 +99,8 @@ namespace MovieUploaderForYouTube
 		public bool IsExistThmFile( string parentFilePath )
 		{
 			bool isExistThm = false;
-			string thmFileName = Path.GetDirectoryName( parentFilePath ) + "\\" 
-									+ Path.GetFileNameWithoutExtension( parentFilePath ) + ".thm";
+			string thmFileName = Path.Combine( Path.GetDirectoryName( parentFilePath ),
+									Path.GetFileNameWithoutExtension( parentFilePath ) + ".thm" );
 			if( !File.Exists( thmFileName ) ) {
 				isExistThm = false;																		
 			} else {
@@ -161,7 +161,7 @@ namespace MovieUploaderForYouTube
 			
 			if( Err.IsError ) {
 				/// プライバシーモードであるか判定する
-				if( liplParser.CheckPrivateMov( _path, ref _isPrivateMov ).IsError ) {
+				if( liplParser == null || liplParser.CheckPrivateMov( _path, ref _isPrivateMov ).IsError ) {
 					/// IPLが直接例外とかを投げた場合。	
 					pInfo.IsThumb          = false;
 					pInfo.IsNeedIplParse   = false;
@@ -204,8 +204,8 @@ namespace MovieUploaderForYouTube
 						/// THMファイルを使う。
 						pInfo.IsThumb        = true;
 						pInfo.IsNeedIplParse = true;
-						pInfo.ParseFilePath  = Path.GetDirectoryName( _path ) + "\\" 
-												+ Path.GetFileNameWithoutExtension( _path ) + ".thm";
+						pInfo.ParseFilePath  = Path.Combine( Path.GetDirectoryName( _path ),
+												Path.GetFileNameWithoutExtension( _path ) + ".thm" );
 						pInfo.IsSupportFormat = IsJudgeSupportedMov( liplParser, pInfo.ParseFilePath, new System.IO.FileInfo(_path).Length );
 					}
 				}
