@@ -184,7 +184,10 @@ namespace MovieUploaderForYouTube
         private void UploadItemCtrl_Paint(object sender, PaintEventArgs e)
         {
             //枠線表示
-            e.Graphics.DrawLine(new Pen(ITEM_LINE_COLOR, 2), new Point(0, ClientRectangle.Bottom), new Point(ClientRectangle.Width, ClientRectangle.Bottom));
+            using (Pen pen = new Pen(ITEM_LINE_COLOR, 2))
+            {
+                e.Graphics.DrawLine(pen, new Point(0, ClientRectangle.Bottom), new Point(ClientRectangle.Width, ClientRectangle.Bottom));
+            }
         }
 
 
