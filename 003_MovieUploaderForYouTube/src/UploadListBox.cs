@@ -342,6 +342,11 @@ namespace MovieUploaderForYouTube
             // Removal always clears the selection. The change callback fires only if a row was
             // selected beforehand.
             this._oldIndex = _selectedIndex;
+            if (this._selectedIndex != NOT_ITEM_SELECTED && this._selectedIndex != index)
+            {
+                if (index < this._selectedIndex) this._selectedIndex--;
+                this.SetItemColor(ItemSelectState.NON_SELECT);
+            }
             this._selectedIndex = NOT_ITEM_SELECTED;
             if (this._selectItemChangeEvent != null && this._selectedIndex != this._oldIndex)
                 this._selectItemChangeEvent();
