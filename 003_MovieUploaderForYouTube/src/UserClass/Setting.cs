@@ -144,8 +144,8 @@ namespace MovieUploaderForYouTube.UserClass
 			UIError err = new UIError();
 			
 			if( File.Exists( path ) ) {
+				XmlTextReader reader = null;
 				try {
-					XmlTextReader reader = null;
 					reader = new XmlTextReader( path );
 					reader.XmlResolver = null;
 					tmpFeed = m_settingSerializer.Deserialize( reader ) as MovieUploaderBootInfo;
@@ -155,6 +155,10 @@ namespace MovieUploaderForYouTube.UserClass
 					}
 				}
 				catch {
+					if( reader != null ) {
+						reader.Close();
+						reader = null;
+					}
 					err.SetError( ErrorComponentID.UI, UIErrorID.ERROR_STARTING_VIA_CW );
 					if( tmpFeed != null ) {
 						tmpFeed.Dispose();
@@ -166,7 +170,9 @@ namespace MovieUploaderForYouTube.UserClass
 			else {
 				err.SetError( ErrorComponentID.UI, UIErrorID.ERROR_STARTING_VIA_CW );
 			}
-			err = IsValidBootInfo( tmpFeed );
+			if( !err.IsError ) {
+				err = IsValidBootInfo( tmpFeed );
+			}
 		
 			if( err.IsError ) {
 				if( tmpFeed != null ) {
