@@ -535,8 +535,8 @@ namespace CA301UI
             {
                 if (m_settingInfo.lstExecAppName[i] == name)
                 {
-                    m_settingInfo.lstExecAppName.Remove(m_settingInfo.lstExecAppName[i]);
-                    m_settingInfo.lstExecAppPath.Remove(m_settingInfo.lstExecAppPath[i]);
+                    m_settingInfo.lstExecAppName.RemoveAt(i);
+                    m_settingInfo.lstExecAppPath.RemoveAt(i);
                     return;
                 }
             }
@@ -619,7 +619,7 @@ namespace CA301UI
                     // 該当なし
                 else
                 {
-                    if (m_lstVFInfo[x].Func != func)
+                    if ((m_lstVFInfo[x].Func != func) && (m_lstVFInfo[x].Func != VFInfo.FuncType.None))
                     {
                         lst.Add(m_lstVFInfo[x].FilterType);
                     }
