@@ -132,6 +132,7 @@ namespace CA301UI
 
             if (storyboard != null)
             {
+                storyboard.Completed -= new EventHandler(ShowDetailPane_Completed);
                 storyboard.Completed += new EventHandler(ShowDetailPane_Completed);
                 storyboard.Begin(this);
             }
@@ -180,6 +181,7 @@ namespace CA301UI
 
             if (storyboard != null)
             {
+                storyboard.Completed -= new EventHandler(ShowThumbnailFocus_Completed);
                 storyboard.Completed += new EventHandler(ShowThumbnailFocus_Completed);
                 storyboard.Begin(this);
             }
@@ -228,6 +230,7 @@ namespace CA301UI
 
             if (storyboard != null)
             {
+                storyboard.Completed -= new EventHandler(ShowThumbnailSelect_Completed);
                 storyboard.Completed += new EventHandler(ShowThumbnailSelect_Completed);
                 storyboard.Begin(this);
             }
@@ -252,6 +255,7 @@ namespace CA301UI
             Storyboard storyboard = this.FindResource("addBundleThumbnail_Storyboard") as Storyboard;
             if (storyboard != null)
             {
+                storyboard.Completed -= new EventHandler(AddThumbnail_Completed);
                 storyboard.Completed += new EventHandler(AddThumbnail_Completed);
                 storyboard.Begin(this);
             }
@@ -276,6 +280,7 @@ namespace CA301UI
             Storyboard storyboard = this.FindResource("deleteBundleThumbnail_Storyboard") as Storyboard;
             if (storyboard != null)
             {
+                storyboard.Completed -= new EventHandler(DeleteThumbnail_Completed);
                 storyboard.Completed += new EventHandler(DeleteThumbnail_Completed);
                 storyboard.Begin(this);
             }
@@ -304,6 +309,10 @@ namespace CA301UI
             DoubleKeyFrame thumb5RotateFrame = null;
             DoubleKeyFrame thumb6RotateFrame = null;
 
+            if (m_rotateStoryboard != null)
+            {
+                m_rotateStoryboard.Completed -= new EventHandler(RotateThumbnail_Completed);
+            }
             if (animationFlg)
             {
                 m_rotateStoryboard = this.FindResource("rotateBundleThumbnail_Storyboard") as Storyboard;
@@ -590,9 +599,18 @@ namespace CA301UI
             {
                 if (ShowCompleted != null)
                 {
-                    storyboard.Completed += ShowCompleted;
+                    storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (ShowCompleted != null)
+            {
+                ShowCompleted(sender, e);
             }
         }
 
@@ -603,9 +621,18 @@ namespace CA301UI
             {
                 if (HideCompleted != null)
                 {
-                    storyboard.Completed += HideCompleted;
+                    storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (HideCompleted != null)
+            {
+                HideCompleted(sender, e);
             }
         }
 
