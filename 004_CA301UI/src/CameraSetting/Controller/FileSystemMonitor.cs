@@ -96,6 +96,11 @@ namespace CA301UI.CameraSetting.Controller
         /// <param name="folderPath">ファイル・フォルダパス</param>
         public void MonitorStart(string folderPath)
         {
+            if (this.m_fileSystemWatcher != null)
+            {
+                this.m_fileSystemWatcher.EnableRaisingEvents = false;
+                this.m_fileSystemWatcher.Dispose();
+            }
             this.m_fileSystemWatcher = new FileSystemWatcher();
             // The path is kept so MonitorFolderPath can report it. Setting Path to a folder that
             // does not exist throws ArgumentException.
