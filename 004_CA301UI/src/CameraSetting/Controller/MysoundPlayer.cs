@@ -216,11 +216,11 @@ namespace CA301UI.CameraSetting.Controller
         private static readonly UInt32 CALLBACK_WINDOW = 0x00010000;
 
         [DllImport("winmm.dll")]
-        static extern UInt32 waveOutPrepareHeader(IntPtr hwo, ref WAVEHDR pwh, UInt32 cbwh);
+        static extern UInt32 waveOutPrepareHeader(IntPtr hwo, IntPtr pwh, UInt32 cbwh);
         [DllImport("winmm.dll")]
-        static extern UInt32 waveOutUnprepareHeader(IntPtr hwo, ref WAVEHDR pwh, UInt32 cbwh);
+        static extern UInt32 waveOutUnprepareHeader(IntPtr hwo, IntPtr pwh, UInt32 cbwh);
         [DllImport("winmm.dll")]
-        static extern UInt32 waveOutWrite(IntPtr hwo, ref WAVEHDR pwh, UInt32 cbwh);
+        static extern UInt32 waveOutWrite(IntPtr hwo, IntPtr pwh, UInt32 cbwh);
         [DllImport("winmm.dll")]
         static extern UInt32 waveOutReset(IntPtr hwo);
         // WAVEHDR構造体
@@ -434,17 +434,21 @@ namespace CA301UI.CameraSetting.Controller
             }
             UInt32 rc;
             WAVEHDR wavehdr;
-            // Fills the header with up to 64 KB from the data chunk. It is kept in the field
-            // m_wavehdr, which is what gets prepared and written, so _StopPlayWave can check its
-            // flags later.
-            _SetWaveOutData(out wavehdr);
+            // Fills the header with up to 64 KB from the data chunk. It is copied to the unmanaged
+            // header m_pWavehdr, which is what gets prepared and written, so _StopPlayWave can
+            // check its flags later.
+            if (!_SetWaveOutData(out wavehdr))
+            {
+                return false;
+            }
             m_wavehdr = wavehdr;
+            Marshal.StructureToPtr(m_wavehdr, m_pWavehdr, false);
             //waveOutPrepareHeader, waveOutWriteを呼ばないと、WAVEHDRにMMシステムで状態が変わらず
             //DONEメッセージが返ってこない。
-            rc = waveOutPrepareHeader(m_hWaveOut, ref m_wavehdr, (uint)Marshal.SizeOf(m_wavehdr));
+            rc = waveOutPrepareHeader(m_hWaveOut, m_pWavehdr, (uint)Marshal.SizeOf(m_wavehdr));
             // The return reflects the write result. The whole sound goes out as one buffer that
             // plays asynchronously, and this method returns at once.
-            rc = waveOutWrite(m_hWaveOut, ref m_wavehdr, (uint)Marshal.SizeOf(m_wavehdr));
+            rc = waveOutWrite(m_hWaveOut, m_pWavehdr, (uint)Marshal.SizeOf(m_wavehdr));
             if (rc != 0)
             {
                 return false;
@@ -477,11 +481,12 @@ namespace CA301UI.CameraSetting.Controller
             }
             // Unprepares only a header that was prepared and is finished, which is the normal
             // state after a successful reset.
+            m_wavehdr = (WAVEHDR)Marshal.PtrToStructure(m_pWavehdr, typeof(WAVEHDR));
             if ((m_wavehdr.dwFlags & WHDR_PREPARED) != 0 //WHDR_PREPAREDはバッファが準備済みかどうか
                                &&
                                (m_wavehdr.dwFlags & WHDR_DONE) != 0) //WHDR_DONEはバッファの再生が終わったかどうか
             {
-                rc = waveOutUnprepareHeader(m_hWaveOut, ref m_wavehdr, (uint)Marshal.SizeOf(m_wavehdr));
+                rc = waveOutUnprepareHeader(m_hWaveOut, m_pWavehdr, (uint)Marshal.SizeOf(m_wavehdr));
             }
         }
 
@@ -512,6 +517,8 @@ namespace CA301UI.CameraSetting.Controller
             // Unmanaged memory, so the pointer does not move while the driver plays from it. Only
             // _FreeWaveBuff, run from Dispose, frees it.
             m_waveBuff = Marshal.AllocHGlobal(WAVE_BUFF_SIZE);
+            m_pWavehdr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WAVEHDR)));
+            Marshal.StructureToPtr(new WAVEHDR(), m_pWavehdr, false);
             if (m_waveBuff == IntPtr.Zero)
             {
                 return false;
@@ -526,6 +533,11 @@ namespace CA301UI.CameraSetting.Controller
             {
                 Marshal.FreeHGlobal(m_waveBuff);
                 m_waveBuff = IntPtr.Zero;
+            }
+            if (m_pWavehdr != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(m_pWavehdr);
+                m_pWavehdr = IntPtr.Zero;
             }
             return true;
         }
@@ -557,9 +569,12 @@ namespace CA301UI.CameraSetting.Controller
                 // Waits at most 200 ms for the done notice. The result is not checked, so the new
                 // sound starts either way.
                 m_waitDoneSoundEvent.WaitOne(WAVEOUTRESET_DONE_TIMEOUT, false);
-                m_waitDoneSoundEvent.Close();
-                // Cleared so that later MM_WOM_DONE messages go back to ending playback.
-                m_waitDoneSoundEvent = null;
+                lock (m_asyncObj_mySoundPlayer)
+                {
+                    m_waitDoneSoundEvent.Close();
+                    // Cleared so that later MM_WOM_DONE messages go back to ending playback.
+                    m_waitDoneSoundEvent = null;
+                }
             }
             this._PlayWave(hWnd, fileStream, viewStateType);
         }
@@ -719,6 +734,9 @@ namespace CA301UI.CameraSetting.Controller
                 {
                     return;
                 }
+                _StopPlayWave();
+                _EndPlayWave();
+                _CloseWaveFile();
                 m_isDispose = true;
             }
             // Marshals itself to the dispatcher thread when called from elsewhere, such as the
@@ -789,13 +807,16 @@ namespace CA301UI.CameraSetting.Controller
                 // the sound ended on its own, and EndWave closes the device and file so IsPlaying
                 // turns false.
                 case MM_WOM_DONE:
-                    if (m_waitDoneSoundEvent != null)
+                    lock (m_asyncObj_mySoundPlayer)
                     {
-                        m_waitDoneSoundEvent.Set();
-                    }
-                    else
-                    {
-                        EndWave();
+                        if (m_waitDoneSoundEvent != null)
+                        {
+                            m_waitDoneSoundEvent.Set();
+                        }
+                        else
+                        {
+                            EndWave();
+                        }
                     }
                     break;
 
@@ -844,6 +865,8 @@ namespace CA301UI.CameraSetting.Controller
         private IntPtr m_hmmio = IntPtr.Zero;
         // 再生データ用バッファ
         private IntPtr m_waveBuff = IntPtr.Zero;
+        // ドライバに渡すWAVEHDR用の固定バッファ
+        private IntPtr m_pWavehdr = IntPtr.Zero;
 
         // ウィンドウプロシジャの再生終了通知受取用
         private HwndSource m_hwndSource = null;
