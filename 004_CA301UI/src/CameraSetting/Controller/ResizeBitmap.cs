@@ -211,6 +211,12 @@ namespace CA301UI.CameraSetting.Controller
             {
                 this.m_xratio = this.m_yratio;
             }
+            // The image is never enlarged, so every output pixel covers at least one source pixel.
+            if (this.m_xratio < 1)
+            {
+                this.m_xratio = 1;
+                this.m_yratio = 1;
+            }
 
             // サムネイル画像実サイズ算出
             resizeWidth = (int)(this.m_srcInfo.width / this.m_xratio + 0.5);
@@ -243,6 +249,10 @@ namespace CA301UI.CameraSetting.Controller
             this.m_nCol = new uint[this.m_actualWidth];
 
             // ビットマップオブジェクト生成
+            if (this.m_thmBmp != null)
+            {
+                this.m_thmBmp.Dispose();
+            }
             this.m_thmBmp = new Bitmap(this.m_actualWidth, this.m_actualHeight);
 
             // サムネイル列毎にまとめるピクセル数算出
