@@ -512,8 +512,8 @@ namespace CA301UI.CameraSetting.Controller
             // 220628-byte file of 16-bit 22050 Hz audio gives 220500000 / 22050 / 2 = 5000 ms.
             if (maxMSec > 0)
             {
-                var tmpMSec = (waveSize - 128) * 1000;
-                // All of this is unsigned integer division, so fractions of a millisecond are
+                var tmpMSec = ((long)waveSize - 128) * 1000;
+                // All of this is integer division, so fractions of a millisecond are
                 // dropped; for 8-bit audio the last divisor is 1.
                 var waveMSec = tmpMSec / wf.nSamplesPerSec / (uint)(wf.wBitsPerSample / 8);
                 if (waveMSec > maxMSec)
