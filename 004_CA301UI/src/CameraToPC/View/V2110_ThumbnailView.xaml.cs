@@ -427,14 +427,16 @@ namespace CA301UI.CameraToPC.View
         /// </summary>
         public void Show()
         {
-            // Each call adds ShowCompleted to the storyboard's Completed event before starting it;
-            // if the resource is missing, nothing runs and ShowCompleted is never raised.
+            // Each call attaches ShowStoryboard_Completed once to the storyboard's Completed event
+            // before starting it; if the resource is missing, nothing runs and ShowCompleted is
+            // never raised.
             Storyboard storyboard = FindResource("ShowStoryboard") as Storyboard;
             if (null != storyboard)
             {
                 if (null != ShowCompleted)
                 {
-                    storyboard.Completed += new EventHandler(ShowCompleted);
+                    storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -451,7 +453,8 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != HideCompleted)
                 {
-                    storyboard.Completed += new EventHandler(HideCompleted);
+                    storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -469,7 +472,8 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != ShowCompleted)
                 {
-                    storyboard.Completed += new EventHandler(ShowCompleted);
+                    storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
 
                 storyboard.Begin(this);
@@ -487,10 +491,27 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != HideCompleted)
                 {
-                    storyboard.Completed += new EventHandler(HideCompleted);
+                    storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (null != ShowCompleted)
+            {
+                ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (null != HideCompleted)
+            {
+                HideCompleted(sender, e);
             }
         }
 
@@ -1111,13 +1132,22 @@ namespace CA301UI.CameraToPC.View
                 _Start_Sakiyomi_Thread();
             }
 
-            lock (m_asyncObj_IndexQueue)
+            // An action thread may stop the worker and drop its events meanwhile; the request is
+            // then dropped too.
+            lock (m_asyncObj_Sakiyomi)
             {
-                // Setting the cancel event makes a worker busy with an older index abandon its
-                // remaining steps; setting the wake event rouses an idle worker.
-                m_prevIndexQueue.Add(index);
-                m_cancel4EventLoop.Set();
-                m_wait4EventLoop.Set();
+                if (null == m_prevEventThread)
+                {
+                    return (previewData);
+                }
+                lock (m_asyncObj_IndexQueue)
+                {
+                    // Setting the cancel event makes a worker busy with an older index abandon its
+                    // remaining steps; setting the wake event rouses an idle worker.
+                    m_prevIndexQueue.Add(index);
+                    m_cancel4EventLoop.Set();
+                    m_wait4EventLoop.Set();
+                }
             }
 
             return (previewData);
@@ -1179,35 +1209,38 @@ namespace CA301UI.CameraToPC.View
 
                 // Takes the entry from the stock or decodes it now; either way it becomes the
                 // newest entry in the stock.
-                PreviewDataWk prevDataWk = _AddStockPrevDataWk(index);
-
                 bool isReplaceErrProc = false;
                 BitmapImage bmpImg;
                 Size imgSize;
-                // Items marked unusable by a thumbnail callback, and items that failed to decode,
-                // show the error image at its size; isReplaceErrProc then skips player loading
-                // unless the item has a sound memo.
-                if ((carpManager.CheckNoUseIndex(index))
-                 || (null == prevDataWk.m_bmpImage))
+                lock (m_asyncObj_StockList)
                 {
-                    bmpImg = MainWindow_Controller.m_errDispImage;
-                    imgSize = MainWindow_Controller.m_errDispImageSize;
+                    PreviewDataWk prevDataWk = _AddStockPrevDataWk(index);
 
-                    isReplaceErrProc = true;
-                }
-                else
-                {
-                    bmpImg = prevDataWk.m_bmpImage;
-                    // A zero width or height in the stored size falls back to the bitmap's own
-                    // size.
-                    if ((0 == prevDataWk.m_imgSize.Width)
-                        || (0 == prevDataWk.m_imgSize.Height))
+                    // Items marked unusable by a thumbnail callback, and items that failed to decode,
+                    // show the error image at its size; isReplaceErrProc then skips player loading
+                    // unless the item has a sound memo.
+                    if ((carpManager.CheckNoUseIndex(index))
+                     || (null == prevDataWk.m_bmpImage))
                     {
-                        imgSize = new Size(bmpImg.Width, bmpImg.Height);
+                        bmpImg = MainWindow_Controller.m_errDispImage;
+                        imgSize = MainWindow_Controller.m_errDispImageSize;
+
+                        isReplaceErrProc = true;
                     }
                     else
                     {
-                        imgSize = prevDataWk.m_imgSize;
+                        bmpImg = prevDataWk.m_bmpImage;
+                        // A zero width or height in the stored size falls back to the bitmap's own
+                        // size.
+                        if ((0 == prevDataWk.m_imgSize.Width)
+                            || (0 == prevDataWk.m_imgSize.Height))
+                        {
+                            imgSize = new Size(bmpImg.Width, bmpImg.Height);
+                        }
+                        else
+                        {
+                            imgSize = prevDataWk.m_imgSize;
+                        }
                     }
                 }
 
