@@ -403,7 +403,8 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != ShowCompleted)
                 {
-                    GetStoryboard.Completed += ShowCompleted;
+                    GetStoryboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    GetStoryboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
 
                 GetStoryboard.Begin(this);
@@ -417,7 +418,8 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != HideCompleted)
                 {
-                    GetStoryboard.Completed += HideCompleted;
+                    GetStoryboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    GetStoryboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 GetStoryboard.Begin(this);
@@ -433,7 +435,8 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != ShowCompleted)
                 {
-                    GetStoryboard.Completed += ShowCompleted;
+                    GetStoryboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    GetStoryboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
 
                 GetStoryboard.Begin(this);
@@ -448,10 +451,27 @@ namespace CA301UI.CameraToPC.View
             {
                 if (null != HideCompleted)
                 {
-                    GetStoryboard.Completed += HideCompleted;
+                    GetStoryboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    GetStoryboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 GetStoryboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (null != ShowCompleted)
+            {
+                ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (null != HideCompleted)
+            {
+                HideCompleted(sender, e);
             }
         }
 
