@@ -1100,8 +1100,8 @@ namespace CA301UI
             }
 
             // A null name binds the first element. Otherwise the first element whose InternalName
-            // equals the given name exactly is taken, and when none matches the field keeps its
-            // previous value.
+            // equals the given name exactly is taken, and when none matches no element is bound
+            // and the call fails.
             if (internalName == null)
             {
                 // 0番目を引く
@@ -1110,6 +1110,7 @@ namespace CA301UI
             else
             {
                 // 指定された送受信名称で引く
+                this.m_itfCemElement = null;
                 for (int i = 0; i < itfLibElemArray.Count; i++)
                 {
                     if (itfLibElemArray[i].InternalName != internalName) continue;
@@ -1880,7 +1881,7 @@ namespace CA301UI
             // MaxCapacity 8000 and FreeSpace 2000 give used space 6000 and percent 75; the int
             // cast truncates toward zero.
             double dUsedSpace = dMaxCapacity - dFreeSpace;
-            percent = (int)((dUsedSpace / dMaxCapacity) * 100);
+            percent = (dMaxCapacity > 0) ? (int)((dUsedSpace / dMaxCapacity) * 100) : 0;
             usedSpace = dUsedSpace;
             maxCapacity = dMaxCapacity;
 
@@ -2171,7 +2172,7 @@ namespace CA301UI
                 if (this.m_wait4RemoveFunc.WaitOne(0, false) == false)
                 {
                     uiErr.SetError(ErrorComponentID.UI, UIErrorID.ERROR_ACCESS_DENIED);
-                    goto RET;
+                    return uiErr;
                 }
 
                 this.m_wait4RemoveFunc.Reset();
@@ -2367,6 +2368,18 @@ namespace CA301UI
 
                 // Here the index is a position in m_masterGroupArray, not in the filtered view
                 // used by the other per-item members, and GetExifDataEx is the only work done.
+                if (this.m_masterGroupArray == null)
+                {
+                    uiErr = this._UpdateMasterGroupList();
+                    if (uiErr.IsError == true) goto RET;
+                }
+
+                if (index < 0 || this.m_masterGroupArray.Count <= index)
+                {
+                    uiErr.SetError(ErrorComponentID.CARP, UIErrorID.INTERNAL_ERROR);
+                    goto RET;
+                }
+
                 c3sErr = this.m_masterGroupArray[index].GetExifDataEx();
                 if (c3sErr.IsError == true)
                 {
@@ -2427,6 +2440,12 @@ namespace CA301UI
                 {
                     uiErr.SetError(ErrorComponentID.CARP, UIErrorID.ERROR_ACCESS_DENIED);
                     goto RET;
+                }
+
+                if (this.m_masterGroupArray == null)
+                {
+                    uiErr = this._UpdateMasterGroupList();
+                    if (uiErr.IsError == true) goto RET;
                 }
 
                 // 画像転送対象取得
@@ -2605,22 +2624,22 @@ namespace CA301UI
             successCount = 0; 
 
 
-            m_transedSize = 0;
-            m_transedCount = 0;
-            // Counts are per file; the byte total is filled in by the sizing pass below.
-            m_totalTransCount = pathList.Count;
-            m_totalTransSize = 0;
-
             lock (this.m_AsyncObj_PcToCamCancel)
             {
                 // Same claim-on-idle pattern as RemoveGroup, using the PC-to-camera busy flag.
                 if (this.m_wait4PcToCamFunc.WaitOne(0, false) == false)
                 {
                     uiErr4Send.SetError(ErrorComponentID.UI, UIErrorID.ERROR_ACCESS_DENIED);
-                    goto RET;
+                    return uiErr4Send;
                 }
 
                 this.m_wait4PcToCamFunc.Reset();
+
+                m_transedSize = 0;
+                m_transedCount = 0;
+                // Counts are per file; the byte total is filled in by the sizing pass below.
+                m_totalTransCount = pathList.Count;
+                m_totalTransSize = 0;
 
                 if (this.IsActiveCarpManager == false)
                 {
@@ -3340,14 +3359,6 @@ namespace CA301UI
             Stream retStream = null;
             Stream retStream2 = null;
 
-            // This fetch reports a single item; the byte total is chosen below according to the
-            // format.
-            this.m_bodyTransedSize = 0;
-            this.m_bodyTotalTransSize = 0;
-            this.m_bodyTransedCount = 0;
-            this.m_bodyTotalTransCount = 1;
-
-
             lock (this.m_AsyncObj_MdpTransCancel)
             {
                 // A second concurrent fetch is refused with OPERATION_CANCELLED rather than
@@ -3355,10 +3366,17 @@ namespace CA301UI
                 if (this.m_wait4MdpTransFunc.WaitOne(0, false) == false)
                 {
                     uiErr.SetError(ErrorComponentID.SYSTEM, UIErrorID.OPERATION_CANCELLED);
-                    goto RET;
+                    return uiErr;
                 }
 
                 this.m_wait4MdpTransFunc.Reset();
+
+                // This fetch reports a single item; the byte total is chosen below according to the
+                // format.
+                this.m_bodyTransedSize = 0;
+                this.m_bodyTotalTransSize = 0;
+                this.m_bodyTransedCount = 0;
+                this.m_bodyTotalTransCount = 1;
 
                 if (this.IsActiveCarpManager == false)
                 {
@@ -4884,23 +4902,23 @@ namespace CA301UI
             // Shared by AllTransferGroup, UnTransferGroup, TransferGroup and AutoTransferDO. The
             // counters start at zero with the group count as the item total; the byte total is
             // summed once the busy flag is claimed.
-            this.m_transedSize = 0;
-            this.m_transedCount = 0;
-            this.m_totalTransCount = itfGroupArray.Count;
-            this.m_totalTransSize = 0;
-
-            // Reset before the loop, so a cancel signalled before this run does not stop it.
-            this.m_transCancelEvent.Reset();
-
             lock (this.m_AsyncObj_CamToPcCancel)
             {
                 if (this.m_wait4CamToPcFunc.WaitOne(0, false) == false)
                 {
                     uiErr.SetError(ErrorComponentID.UI, UIErrorID.ERROR_ACCESS_DENIED);
-                    goto RET;
+                    return uiErr;
                 }
 
                 this.m_wait4CamToPcFunc.Reset();
+
+                this.m_transedSize = 0;
+                this.m_transedCount = 0;
+                this.m_totalTransCount = itfGroupArray.Count;
+                this.m_totalTransSize = 0;
+
+                // Reset before the loop, so a cancel signalled before this run does not stop it.
+                this.m_transCancelEvent.Reset();
 
                 if (this.IsActiveCarpManager == false)
                 {
@@ -5097,7 +5115,7 @@ namespace CA301UI
             // 進捗通知
             if (this.m_transProgressCB != null)
             {
-                // End is reported on every exit path, including a refused start.
+                // End is reported on every exit path once the busy flag has been claimed.
                 this.m_transProgressCB(ProgressKind.End, this.m_transedSize, this.m_totalTransSize, this.m_transedCount, this.m_totalTransCount, null);
             }
 
@@ -5127,23 +5145,23 @@ namespace CA301UI
             catch
             {
                 uiErr.SetError(ErrorComponentID.CARP, UIErrorID.ERROR_BAD_PATHNAME);
-                goto RET;
+                return uiErr;
             }
-
-            this.m_transedSize = 0;
-            this.m_transedCount = 0;
-            this.m_totalTransCount = itfGroupArray.Count;
-            this.m_totalTransSize = 0;
 
             lock (this.m_AsyncObj_CamToPcCancel)
             {
                 if (this.m_wait4CamToPcFunc.WaitOne(0, false) == false)
                 {
                     uiErr.SetError(ErrorComponentID.UI, UIErrorID.ERROR_ACCESS_DENIED);
-                    goto RET;
+                    return uiErr;
                 }
 
                 this.m_wait4CamToPcFunc.Reset();
+
+                this.m_transedSize = 0;
+                this.m_transedCount = 0;
+                this.m_totalTransCount = itfGroupArray.Count;
+                this.m_totalTransSize = 0;
 
                 if (this.IsActiveCarpManager == false)
                 {
