@@ -273,7 +273,8 @@ namespace CA301UI.Common.Controls
             {
                 if (this.ShowCompleted != null)
                 {	//外部でアニメーションの終了イベントが設定されている場合は、イベントを登録
-                    heightAnimation.Completed += this.ShowCompleted;
+                    heightAnimation.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    heightAnimation.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 heightAnimation.Begin(this);
             }
@@ -290,10 +291,27 @@ namespace CA301UI.Common.Controls
             {
                 if (this.HideCompleted != null)
                 {	//外部でアニメーションの終了イベントが設定されている場合は、イベントを登録
-                    heightAnimation.Completed += this.HideCompleted;
+                    heightAnimation.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    heightAnimation.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
 
                 heightAnimation.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
             }
         }
         #endregion
