@@ -291,6 +291,24 @@ namespace CA301UI.Common.Controls
                 return;
             }
             m_isDispose = true;
+            // Handlers on the viewer and its parts are detached only on the UI thread.
+            if (this.m_thumbViewer != null && this.m_thumbViewer.CheckAccess())
+            {
+                this.m_scrollBarCtrl.ValueChanged -= new RoutedPropertyChangedEventHandler<double>(this._scroll_ValueChanged);
+                this.m_scrollBarCtrl.MouseWheel -= new MouseWheelEventHandler(this._scrollBar_MouseWheel);
+                this.m_activeViewCtrl.SizeChanged -= new SizeChangedEventHandler(this._viewCtrl_SizeChanged);
+                this.m_activeViewCtrl.MouseWheel -= new MouseWheelEventHandler(this._viewCtrl_MouseWheel);
+                this.m_thumbViewer.Loaded -= new RoutedEventHandler(this._view_Loaded);
+                this.m_thumbViewer.MouseLeftButtonDown -= new MouseButtonEventHandler(this._view_MouseLeftButtonDown);
+                this.m_thumbViewer.MouseLeftButtonUp -= new MouseButtonEventHandler(this._view_MouseLeftButtonUp);
+                this.m_thumbViewer.MouseMove -= new MouseEventHandler(this._view_MouseMove);
+                this.m_thumbViewer.MouseLeave -= new MouseEventHandler(this._view_MouseLeave);
+                this.m_thumbViewer.KeyDown -= new KeyEventHandler(this._view_KeyDown);
+                if (this.m_dummyThmObj != null && this.m_dummyThmObj.CtrlInstance != null)
+                {
+                    this.m_dummyThmObj.CtrlInstance.SizeChanged -= this.m_masterSizeChangedEvent;
+                }
+            }
             GC.SuppressFinalize(this);
         }
         #endregion
@@ -1033,9 +1051,10 @@ namespace CA301UI.Common.Controls
 
             //再描画を行う
             this.m_totalThmCount = Int32.MinValue;
+            bool isAnimation = this.IsAnimation;
             this.IsAnimation = false;
             this.InvalidateView();
-            this.IsAnimation = true;
+            this.IsAnimation = isAnimation;
         }
         /// <summary>
         /// サムネイルの削除がおわったとき
@@ -1143,6 +1162,9 @@ namespace CA301UI.Common.Controls
             this.m_isInternalScroll = false;
             //仮想描画エリアを上にもどす
             this._MoveVirtualView(0, false, 0);
+            // The instant move stops any scroll animation without completion, so its flags are cleared here.
+            this.m_isDoScroll = false;
+            this.m_isSkipScroll = false;
             // The canvas has just been moved back to the origin, so the offset built up by earlier
             // column changes is dropped too; otherwise it would shift the new layout.
             this.m_adjustOffset = 0;
@@ -1425,9 +1447,9 @@ namespace CA301UI.Common.Controls
             // computed where the view will end up.
             if (viewRect.Y != newScrollValue)
             {
-                // Int32.MinValue, stored in a double, means no anchor was available; then the
+                // Double.MinValue means no anchor was available; then the
                 // snapshot keeps its own top.
-                if (newScrollValue != Int32.MinValue)
+                if (newScrollValue != Double.MinValue)
                 {
                     m_viewStateWk.SetNewScrollValue(newScrollValue);
                 }
@@ -1552,8 +1574,8 @@ namespace CA301UI.Common.Controls
                                               ref IViewStateWk oldViewStateWk, ref IViewStateWk nowViewStateWk,
                                               out double newScrollValue, ref double adjustOffset)
         {
-            // Int32.MinValue tells the caller that no anchor adjustment was made.
-            newScrollValue = Int32.MinValue;
+            // Double.MinValue tells the caller that no anchor adjustment was made.
+            newScrollValue = Double.MinValue;
             // No anchor is known until a scroll or layout has recorded the object at the top edge.
             if (anchorIndex == Int32.MinValue)
             {
@@ -2117,8 +2139,8 @@ namespace CA301UI.Common.Controls
         private void _virtualView_MoveAnimation_Completed()
         {
             // A scroll arrived while this animation ran: objects released against the layout that
-            // was in flight are cleaned, then the latest value is laid out, which starts a new
-            // animation, so m_isDoScroll stays set.
+            // was in flight are cleaned, then the latest value is laid out, which sets
+            // m_isDoScroll again only when it starts a new animation.
             if(m_isSkipScroll)
             {
                 m_viewObjectManager.CleanViewObjList(m_oldViewStateWk, ref m_deadThmList, m_adjustOffset);
@@ -2126,6 +2148,7 @@ namespace CA301UI.Common.Controls
                 {
                     m_viewObjectManager.CleanViewObjList(m_oldViewStateWk, ref m_deadPartitionList, m_adjustOffset);
                 }
+                m_isDoScroll = false;
                 _MaintenanceViewByScrollChanged();
                 m_isSkipScroll = false;
                 return;
