@@ -42,7 +42,7 @@ namespace CA301UI.Common.Controls
             if (this.AutoToolTipPlacement != System.Windows.Controls.Primitives.AutoToolTipPlacement.None)
             {
                 // 目盛りの数を計算し、ツールチップ文字列の数と一致するか確認する
-                count = (int)((this.Maximum - (this.Minimum - 1)) / this.TickFrequency);
+                count = (int)((this.Maximum - this.Minimum) / this.TickFrequency) + 1;
 
                 if (count != AutoTooltipTextList.Count)
                 {
