@@ -57,8 +57,8 @@ namespace CA301UI.Common.Controls
         }
         void HighlightTextBlock_Loaded(object sender, RoutedEventArgs e)
         {
-            this.Children.Add(BackText);
-            this.Children.Add(FrontText);
+            if (!this.Children.Contains(BackText)) this.Children.Add(BackText);
+            if (!this.Children.Contains(FrontText)) this.Children.Add(FrontText);
 
             BackText.TextAlignment = TextAlignment.Center;
             FrontText.TextAlignment = TextAlignment.Center;
