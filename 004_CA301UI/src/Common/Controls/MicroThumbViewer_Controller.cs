@@ -238,7 +238,8 @@ namespace CA301UI.Common.Controls
         }
 
         /// <summary>
-        /// Sets the disposed flag and suppresses finalization; repeated calls return at once.
+        /// Sets the disposed flag, detaches the handlers on the viewer and suppresses finalization;
+        /// repeated calls return at once.
         /// </summary>
         public void Dispose()
         {
@@ -247,6 +248,20 @@ namespace CA301UI.Common.Controls
                 return;
             }
             m_isDispose = true;
+            // Handlers on the viewer and its parts are detached only on the UI thread.
+            if (m_microThumbViewer != null && m_microThumbViewer.CheckAccess())
+            {
+                m_scrollBarCtrl.ValueChanged -= new RoutedPropertyChangedEventHandler<double>(_scroll_ValueChanged);
+                m_scrollBarCtrl.MouseWheel -= new System.Windows.Input.MouseWheelEventHandler(_scrollBar_MouseWheel);
+                m_activeViewCtrl.SizeChanged -= new SizeChangedEventHandler(_viewCtrl_SizeChanged);
+                m_activeViewCtrl.MouseWheel -= new System.Windows.Input.MouseWheelEventHandler(_viewCtrl_MouseWheel);
+                m_microThumbViewer.Loaded -= new RoutedEventHandler(_view_Loaded);
+                m_microThumbViewer.KeyDown -= new System.Windows.Input.KeyEventHandler(_view_KeyDown);
+                if (m_masterThmObj != null)
+                {
+                    m_masterThmObj.CtrlInstance.SizeChanged -= m_masterSizeChangedEvent;
+                }
+            }
             GC.SuppressFinalize(this);
         }
         #endregion
@@ -330,11 +345,11 @@ namespace CA301UI.Common.Controls
                 _MaintenanceViewStateWk(ref m_viewStateWk, ref m_oldViewStateWk);
                 if (m_viewStateWk != null)
                 {
-                    // Only a width-only change updates the scroll range and the visible set; a
-                    // height change, alone or together with width, leaves them as they are.
+                    // Any width change, alone or together with height, updates the scroll range
+                    // and the visible set; a height-only change leaves them as they are.
                     if (e.WidthChanged == true || e.HeightChanged == false)
                     {
-                        if (e.WidthChanged == true && e.HeightChanged == false)
+                        if (e.WidthChanged == true)
                         {
                             _UpdateScrollBar(Double.MinValue, m_viewStateWk.ViewRect.Width, m_totalViewWidth);
                             _MaintenanceViewByWidthChanged();
@@ -482,7 +497,7 @@ namespace CA301UI.Common.Controls
             // with 10 thumbnails Right from 9 stays at 9.
             if (e.Key == Key.Left)
             {// 1つ前へ
-                index -= 1;
+                index = (index > 0) ? index - 1 : 0;
                 if (index < 0)
                 {
                     index = 0;
@@ -490,7 +505,7 @@ namespace CA301UI.Common.Controls
             }
             else if (e.Key == Key.Right)
             {// 1つ先へ
-                index += 1;
+                index = (index >= 0) ? index + 1 : 0;
                 if (index >= TotalThumbCount)
                 {
                     index = TotalThumbCount - 1;
@@ -687,7 +702,7 @@ namespace CA301UI.Common.Controls
 
         /// <summary>
         /// Shrinks the count by the number of indexes given and rebuilds the whole strip without
-        /// animation; IsAnimation is set to true afterwards, whatever it was before. Focus and
+        /// animation; IsAnimation is restored afterwards. Focus and
         /// selection are reset by InvalidateView, and every visible image is fetched again through
         /// the data callback under the new numbering.
         /// </summary>
@@ -698,9 +713,10 @@ namespace CA301UI.Common.Controls
 
             m_totalThmCount -= indexList.Count;
 
+            Boolean isAnimation = this.IsAnimation;
             this.IsAnimation = false;
             this.InvalidateView();
-            this.IsAnimation = true;
+            this.IsAnimation = isAnimation;
         }
 
         private void _removeAction_Completed(object sender, EventArgs e)
@@ -738,8 +754,11 @@ namespace CA301UI.Common.Controls
             m_isInternalScroll = true;
             _UpdateScrollBar(0.0, 0.0, 0.0);
             m_isInternalScroll = false;
-            // The canvas jumps back to the origin with no animation.
+            // The canvas jumps back to the origin with no animation. That stops any scroll
+            // animation without completion, so its flags are cleared here.
             _MoveVirtualView(0.0, false);
+            m_isDoScroll = false;
+            m_isSkipScroll = false;
 
             // Dropping both snapshots makes the next rebuild take the opening path in
             // _MaintenanceViewByThmSizeChanged, where thumbnails start from the left edge.
@@ -804,16 +823,20 @@ namespace CA301UI.Common.Controls
             m_focusIndex = index;
             m_selectIndexList.Clear();
 
-            // An index below 0, or at or past the count, clears focus and selection and returns
-            // without scrolling or raising an event.
+            // An index below 0, or at or past the count, clears focus and selection, shows the
+            // cleared selection and returns without scrolling or raising an event.
             if (index < 0)
             {
                 m_focusIndex = Int32.MinValue;
+                _UpdateViewObjList4Select(ref m_activeThmList, false);
+                _UpdateViewObjList4Select(ref m_deadThmList, false);
                 return;
             }
             else if (index >= this.TotalThumbCount)
             {
                 m_focusIndex = Int32.MinValue;
+                _UpdateViewObjList4Select(ref m_activeThmList, false);
+                _UpdateViewObjList4Select(ref m_deadThmList, false);
                 return;
             }
             else
@@ -1310,10 +1333,11 @@ namespace CA301UI.Common.Controls
         {
             // A scroll arrived while animating: dead objects are stocked against the snapshot that
             // was replaced, then a fresh scroll to the latest position starts, which sets
-            // m_isDoScroll again.
+            // m_isDoScroll again only when it animates.
             if (m_isSkipScroll == true)
             {
                 m_viewObjectManager.CleanViewObjList(m_oldViewStateWk, ref m_deadThmList);
+                m_isDoScroll = false;
                 _MaintenanceViewByScrollChanged();
                 m_isSkipScroll = false;
                 return;
@@ -1361,6 +1385,12 @@ namespace CA301UI.Common.Controls
         /// </summary>
         private void _SetMasterThmObj()
         {
+            if (m_masterThmObj != null)
+            {
+                m_masterThmObj.CtrlInstance.SizeChanged -= m_masterSizeChangedEvent;
+                m_masterThmObj.Dispose();
+                m_masterThmObj = null;
+            }
             MicroThumbWk microThumbWk = null;
             m_viewObjectManager.CreateMicroThumbWk(out microThumbWk);
             microThumbWk.CtrlInstance.SizeChanged += m_masterSizeChangedEvent;
