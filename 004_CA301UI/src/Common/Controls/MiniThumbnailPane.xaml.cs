@@ -108,6 +108,7 @@ namespace CA301UI.Common.Controls
 
 			if (storyboard != null)
 			{
+				storyboard.Completed -= new EventHandler(ShowThumbnailFocus_Completed);
 				storyboard.Completed += new EventHandler(ShowThumbnailFocus_Completed);
 				storyboard.Begin(this);
 			}
@@ -148,6 +149,7 @@ namespace CA301UI.Common.Controls
 
 			if (storyboard != null)
 			{
+				storyboard.Completed -= new EventHandler(ShowThumbnailSelect_Completed);
 				storyboard.Completed += new EventHandler(ShowThumbnailSelect_Completed);
 				storyboard.Begin(this);
 			}
@@ -165,6 +167,7 @@ namespace CA301UI.Common.Controls
 			Storyboard storyboard = this.FindResource("addMiniThumbnail_Storyboard") as Storyboard;
 			if (storyboard != null)
 			{
+				storyboard.Completed -= new EventHandler(AddThumbnail_Completed);
 				storyboard.Completed += new EventHandler(AddThumbnail_Completed);
 				storyboard.Begin(this);
 			}
@@ -182,6 +185,7 @@ namespace CA301UI.Common.Controls
 			Storyboard storyboard = this.FindResource("deleteMiniThumbnail_Storyboard") as Storyboard;
 			if (storyboard != null)
 			{
+				storyboard.Completed -= new EventHandler(DeleteThumbnail_Completed);
 				storyboard.Completed += new EventHandler(DeleteThumbnail_Completed);
 				storyboard.Begin(this);
 			}
@@ -197,6 +201,10 @@ namespace CA301UI.Common.Controls
 		public void RotateThumbnail(double angle, bool animationFlg)
 		{
 			DoubleKeyFrame keyFrame;
+			if (m_rotateStoryboard != null)
+			{
+				m_rotateStoryboard.Completed -= new EventHandler(RotateThumbnail_Completed);
+			}
 			if (animationFlg)
 			{
 				m_rotateStoryboard = this.FindResource("rotateThumbnailImage_Storyboard") as Storyboard;
@@ -243,7 +251,9 @@ namespace CA301UI.Common.Controls
 
 			m_imageFilePath = imageFilePath;
 
+			bitmapImage.BeginInit();
 			bitmapImage.UriSource = new Uri(m_imageFilePath, UriKind.Absolute);
+			bitmapImage.EndInit();
 			v_ThumbnailImage.Source = bitmapImage;
 		}
 		public void Show()
@@ -251,11 +261,19 @@ namespace CA301UI.Common.Controls
 			Storyboard storyboard = this.FindResource("showMiniThumbnail_Storyboard") as Storyboard;
 			if (storyboard != null)
 			{
+				storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
 				if (showCompleteEventHandler != null)
 				{
-					storyboard.Completed += new EventHandler(showCompleteEventHandler);
+					storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
 				}
 				storyboard.Begin(this);
+			}
+		}
+		private void ShowStoryboard_Completed(object sender, EventArgs e)
+		{
+			if (showCompleteEventHandler != null)
+			{
+				this.showCompleteEventHandler(sender, e);
 			}
 		}
 		public void Hide()
@@ -263,11 +281,20 @@ namespace CA301UI.Common.Controls
 			Storyboard storyboard = this.FindResource("hideMiniThumbnail_Storyboard") as Storyboard;
 			if (storyboard != null)
 			{
+				storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
 				if (hideCompleteEventHandler != null)
 				{
-					storyboard.Completed += new EventHandler(hideCompleteEventHandler);
+					storyboard.Completed += new EventHandler(HideStoryboard_Completed);
 				}
 				storyboard.Begin(this);
+			}
+		}
+
+		private void HideStoryboard_Completed(object sender, EventArgs e)
+		{
+			if (hideCompleteEventHandler != null)
+			{
+				this.hideCompleteEventHandler(sender, e);
 			}
 		}
 
