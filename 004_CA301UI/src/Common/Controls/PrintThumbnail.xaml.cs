@@ -164,6 +164,7 @@ namespace CA301UI.Common.Controls
             // アニメーションを開始する
             if (targetStoryboard != null)
             {
+                targetStoryboard.Completed -= new EventHandler(ShowThumbnailFocus_Completed);
                 targetStoryboard.Completed += new EventHandler(ShowThumbnailFocus_Completed);
                 targetStoryboard.Begin(this);
             }
@@ -215,6 +216,7 @@ namespace CA301UI.Common.Controls
             // アニメーションを開始する
             if (targetStoryboard != null)
             {
+                targetStoryboard.Completed -= new EventHandler(ShowThumbnailSelect_Completed);
                 targetStoryboard.Completed += new EventHandler(ShowThumbnailSelect_Completed);
                 targetStoryboard.Begin(this);
                 v_DetailPane.ShowThumbnailDetailSelect(showFlg, animationFlg);
@@ -267,6 +269,7 @@ namespace CA301UI.Common.Controls
             // アニメーションを開始する
             if (targetStoryboard != null)
             {
+                targetStoryboard.Completed -= new EventHandler(ShowDetailPane_Completed);
                 targetStoryboard.Completed += new EventHandler(ShowDetailPane_Completed);
                 targetStoryboard.Begin(this);
             }
@@ -317,6 +320,7 @@ namespace CA301UI.Common.Controls
             // アニメーションを開始する
             if (targetStoryboard != null)
             {
+                targetStoryboard.Completed -= new EventHandler(ShowPrintCountPane_Completed);
                 targetStoryboard.Completed += new EventHandler(ShowPrintCountPane_Completed);
                 targetStoryboard.Begin(this);
             }
@@ -336,6 +340,7 @@ namespace CA301UI.Common.Controls
         /// <param name="animationFlg">アニメーションの有無 (true: アニメーションを行う / false: アニメーションを行わない)</param>
         public void ShowThumbnailPrintCountAccentuate(bool showFlg, bool animationFlg)
         {
+            v_PrintCountPane.CompletedShowThumbnailPrintCountAccentuate -= new EventHandler(v_PrintCountPane_CompletedShowThumbnailPrintCountAccentuate);
             v_PrintCountPane.CompletedShowThumbnailPrintCountAccentuate += new EventHandler(v_PrintCountPane_CompletedShowThumbnailPrintCountAccentuate);
             v_PrintCountPane.ShowThumbnailPrintCountAccentuate(showFlg, animationFlg);
         }
@@ -357,6 +362,7 @@ namespace CA301UI.Common.Controls
             Storyboard targetStoryboard = this.FindResource("v3100_addThumbnail_Storyboard") as Storyboard;
             if (targetStoryboard != null)
             {
+                targetStoryboard.Completed -= new EventHandler(AddThumbnail_Completed);
                 targetStoryboard.Completed += new EventHandler(AddThumbnail_Completed);
                 targetStoryboard.Begin(this);
             }
@@ -377,6 +383,7 @@ namespace CA301UI.Common.Controls
             Storyboard targetStoryboard = this.FindResource("v3100_deleteThumbnail_Storyboard") as Storyboard;
             if (targetStoryboard != null)
             {
+                targetStoryboard.Completed -= new EventHandler(DeleteThumbnail_Completed);
                 targetStoryboard.Completed += new EventHandler(DeleteThumbnail_Completed);
                 targetStoryboard.Begin(this);
             }
@@ -521,7 +528,8 @@ namespace CA301UI.Common.Controls
             {
                 if (this.ShowCompleted != null)
                 {
-                    targetStoryboard.Completed += this.ShowCompleted;
+                    targetStoryboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    targetStoryboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
 
                 targetStoryboard.Begin(this);
@@ -536,7 +544,8 @@ namespace CA301UI.Common.Controls
             {
                 if (this.HideCompleted != null)
                 {
-                    targetStoryboard.Completed += this.HideCompleted;
+                    targetStoryboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    targetStoryboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 targetStoryboard.Begin(this);
@@ -548,6 +557,24 @@ namespace CA301UI.Common.Controls
 
         /// <summary>非表示アニメーション完了通知</summary>
         public event EventHandler HideCompleted = null;
+
+        /// <summary>表示アニメーション完了時処理</summary>
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        /// <summary>非表示アニメーション完了時処理</summary>
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
+            }
+        }
 
         public void SetData()
         {
