@@ -57,15 +57,35 @@ namespace CA301UI.Common.Controls
                 if( isShow )
                 {
                     if( ShowCompleted != null )
-                        storyboard.Completed    += ShowCompleted;
+                    {
+                        storyboard.Completed    -= new EventHandler( ShowStoryboard_Completed );
+                        storyboard.Completed    += new EventHandler( ShowStoryboard_Completed );
+                    }
                 }
                 else
                 {
                     if( HideCompleted != null )
-                        storyboard.Completed    += HideCompleted;
+                    {
+                        storyboard.Completed    -= new EventHandler( HideStoryboard_Completed );
+                        storyboard.Completed    += new EventHandler( HideStoryboard_Completed );
+                    }
                 }
                 storyboard.Begin( this );
             }
+        }
+
+
+        private void ShowStoryboard_Completed( object sender, EventArgs e )
+        {
+            if( ShowCompleted != null )
+                ShowCompleted( sender, e );
+        }
+
+
+        private void HideStoryboard_Completed( object sender, EventArgs e )
+        {
+            if( HideCompleted != null )
+                HideCompleted( sender, e );
         }
 
 
