@@ -1,7 +1,7 @@
 /*
  * A control that holds only a progress bar. Like the other views, it shows and hides itself by
  * playing its ShowStoryboard and HideStoryboard resources. ShowCompleted or HideCompleted is
- * hooked to the animation's Completed event when a listener exists. Nothing here sets the bar's
+ * raised from the animation's Completed event when a listener exists. Nothing here sets the bar's
  * value.
  */
 using System;
@@ -33,14 +33,15 @@ namespace CA301UI.Common.Controls
         /// </summary>
         public void Show()
         {
-            // Subscribers present at the time of the call are attached before Begin, so they run
-            // when the show animation finishes. With no subscribers the animation still plays.
+            // With subscribers present, the storyboard calls them once when the show animation
+            // finishes. With no subscribers the animation still plays.
             Storyboard storyboard = this.FindResource("ShowStoryboard") as Storyboard;
             if (storyboard != null)
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.ShowCompleted);
+                    storyboard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -56,9 +57,26 @@ namespace CA301UI.Common.Controls
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.HideCompleted);
+                    storyboard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
             }
         }
 
