@@ -84,7 +84,10 @@ namespace CA301UI.Common.Controls
             {
                 // 表示終了時コールバック
                 if (null != ShowCompleted)
-                    showStoryboard.Completed += ShowCompleted;
+                {
+                    showStoryboard.Completed -= this.ShowStoryboard_Completed;
+                    showStoryboard.Completed += this.ShowStoryboard_Completed;
+                }
 
                 // 表示アニメーションの開始
                 showStoryboard.Begin(this);
@@ -101,10 +104,35 @@ namespace CA301UI.Common.Controls
             if (null != hideStoryboard)
             {
                 if (null != HideCompleted)
-                    hideStoryboard.Completed += HideCompleted;
+                {
+                    hideStoryboard.Completed -= this.HideStoryboard_Completed;
+                    hideStoryboard.Completed += this.HideStoryboard_Completed;
+                }
 
                 // 非表示アニメーションの開始
                 hideStoryboard.Begin(this);
+            }
+        }
+
+        /// <summary>
+        /// 表示アニメーション終了時の処理
+        /// </summary>
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (null != this.ShowCompleted)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// 非表示アニメーション終了時の処理
+        /// </summary>
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (null != this.HideCompleted)
+            {
+                this.HideCompleted(sender, e);
             }
         }
 
