@@ -130,6 +130,10 @@ namespace CA301UI.Common.Controls
                 // MyCameraモード
                 case MODE.MYCAMERA1:
                     // 音声クリックに伴う再生処理を登録
+                    this.v_MyCameraStartSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraShutterSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraOperationSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraSelfTimerSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraStartSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraShutterSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraOperationSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
@@ -145,6 +149,10 @@ namespace CA301UI.Common.Controls
                 // MyCameraモード
                 case MODE.MYCAMERA2:
                     // 音声クリックに伴う再生処理を登録
+                    this.v_MyCameraStartSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraShutterSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraOperationSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraSelfTimerSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraStartSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraShutterSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraOperationSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
@@ -160,6 +168,10 @@ namespace CA301UI.Common.Controls
                 // MyCameraモード
                 case MODE.MYCAMERA3:
                     // 音声クリックに伴う再生処理を登録
+                    this.v_MyCameraStartSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraShutterSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraOperationSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
+                    this.v_MyCameraSelfTimerSound.SelectedPlaySoundButtonEventHandler -= new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraStartSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraShutterSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
                     this.v_MyCameraOperationSound.SelectedPlaySoundButtonEventHandler += new EventHandler(this._SelectedPlaySouondButton);
