@@ -191,6 +191,9 @@ namespace CA301UI.Common.Controls
             }
             catch
             {
+                m_width = 0;
+                m_height = 0;
+                v_StartImageThumbnailImage.Source = null;
                 return;
             }
 
