@@ -343,8 +343,8 @@ namespace CA301UI.Common.Controls
 
         #region IDisposable
         /// <summary>
-        /// Only sets the disposed flag and suppresses finalization. Event subscriptions and pooled
-        /// controls stay in place.
+        /// Sets the disposed flag, detaches the handlers on the viewer and suppresses
+        /// finalization. Pooled controls stay in place.
         /// </summary>
         public void Dispose()
         {
@@ -353,6 +353,22 @@ namespace CA301UI.Common.Controls
             }
 
             m_isDispose = true;
+            // Handlers on the viewer and its parts are detached only on the UI thread.
+            if (null != m_thumbViewer && true == m_thumbViewer.CheckAccess()) {
+                m_scrollBarCtrl.ValueChanged -= new RoutedPropertyChangedEventHandler<double>(_scroll_ValueChanged);
+                m_scrollBarCtrl.MouseWheel -= new MouseWheelEventHandler(_scrollBar_MouseWheel);
+                m_activeViewCtrl.SizeChanged -= new SizeChangedEventHandler(_viewCtrl_SizeChanged);
+                m_activeViewCtrl.MouseWheel -= new MouseWheelEventHandler(_viewCtrl_MouseWheel);
+                m_thumbViewer.Loaded -= new RoutedEventHandler(_view_Loaded);
+                m_thumbViewer.MouseLeftButtonDown -= new MouseButtonEventHandler(_view_MouseLeftButtonDown);
+                m_thumbViewer.MouseLeftButtonUp -= new MouseButtonEventHandler(_view_MouseLeftButtonUp);
+                m_thumbViewer.MouseMove -= new MouseEventHandler(_view_MouseMove);
+                m_thumbViewer.MouseLeave -= new MouseEventHandler(_view_MouseLeave);
+                m_thumbViewer.KeyDown -= new KeyEventHandler(_view_KeyDown);
+                if (null != m_dummyThmObj && null != m_dummyThmObj.CtrlInstance) {
+                    m_dummyThmObj.CtrlInstance.SizeChanged -= m_masterSizeChangedEvent;
+                }
+            }
             GC.SuppressFinalize(this);
         }
         #endregion IDisposable
@@ -1166,10 +1182,11 @@ namespace CA301UI.Common.Controls
             // Counts changed, so TotalThumbCount must add them up again.
             m_totalThmCount = int.MinValue;
 
-            // Full rebuild without animation. IsAnimation is left true afterwards.
+            // Full rebuild without animation. IsAnimation is restored afterwards.
+            bool isAnimation = IsAnimation;
             IsAnimation = false;
             InvalidateView();
-            IsAnimation = true;
+            IsAnimation = isAnimation;
         }
 
         private void _removeAction_Completed(object sender, EventArgs e)
@@ -1278,8 +1295,11 @@ namespace CA301UI.Common.Controls
             // it.
             _UpdateScrollBar(0, 0, 0);
             m_isInternalScroll = false;
-            // Puts the canvas back at the origin without animation.
+            // Puts the canvas back at the origin without animation. That stops any scroll animation
+            // without completion, so its flags are cleared here.
             _MoveVirtualView(0, false, 0);
+            m_isDoScroll = false;
+            m_isSkipScroll = false;
             m_adjustOffset = 0;
 
             if (null != m_oldViewStateWk) {
@@ -1489,6 +1509,7 @@ namespace CA301UI.Common.Controls
 
             if (true == isFocusOutside) {
                 m_focusIndex = int.MinValue;
+                _MaintenanceViewByThmSelectChanged(false);
                 return;
             }
 
@@ -1618,9 +1639,9 @@ namespace CA301UI.Common.Controls
                 out newScrollValue,
                 ref m_adjustOffset);
             Rect viewRect = m_viewStateWk.ViewRect;
-            // int.MinValue from _MaintenanceAdjustOffset means there was no anchor. Otherwise the
+            // double.MinValue from _MaintenanceAdjustOffset means there was no anchor. Otherwise the
             // snapshot's view moves to the re-anchored top before ranges are taken.
-            if (viewRect.Y != newScrollValue && int.MinValue != newScrollValue) {
+            if (viewRect.Y != newScrollValue && double.MinValue != newScrollValue) {
                 m_viewStateWk.SetNewScrollValue(newScrollValue);
             }
 
@@ -1725,8 +1746,8 @@ namespace CA301UI.Common.Controls
         /// </summary>
         private void _MaintenanceAdjustOffset(ViewObjType anchorObjType, int anchorIndex, ref IViewStateWk oldViewStateWk, ref IViewStateWk nowViewStateWk, out double newScrollValue, ref double adjustOffset)
         {
-            // int.MinValue, stored in a double, tells the callers that no re-anchoring happened.
-            newScrollValue = int.MinValue;
+            // double.MinValue tells the callers that no re-anchoring happened.
+            newScrollValue = double.MinValue;
             if (int.MinValue == anchorIndex) {
                 return;
             }
@@ -2240,6 +2261,7 @@ namespace CA301UI.Common.Controls
                     m_viewObjectManager.CleanViewObjList(m_oldViewStateWk, ref m_deadPartitionList, m_adjustOffset);
                 }
 
+                m_isDoScroll = false;
                 _MaintenanceViewByScrollChanged();
                 m_isSkipScroll = false;
             }
