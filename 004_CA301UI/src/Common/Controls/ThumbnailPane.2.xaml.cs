@@ -215,6 +215,10 @@ namespace CA301UI.Common.Controls
         public void RotateThumbnail(double angle, bool animationFlg)
         {
             DoubleKeyFrame doubleKeyFrame = null;
+            if (this.m_rotateStoryboard != null)
+            {
+                this.m_rotateStoryboard.Completed -= new EventHandler(this.RotateThumbnail_Completed);
+            }
             if (animationFlg)
             {
                 this.m_rotateStoryboard = this.FindResource("rotateThumbnailImage_Storyboard") as Storyboard;
