@@ -173,6 +173,7 @@ namespace CA301UI.Common.Controls
             }
 
             if (storyboard != null) {
+                storyboard.Completed -= new EventHandler(this.ShowThumbnailFocus_Completed);
                 storyboard.Completed += new EventHandler(this.ShowThumbnailFocus_Completed);
                 storyboard.Begin(this);
             }
@@ -221,6 +222,7 @@ namespace CA301UI.Common.Controls
             }
 
             if (storyboard != null) {
+                storyboard.Completed -= new EventHandler(this.ShowThumbnailSelect_Completed);
                 storyboard.Completed += new EventHandler(this.ShowThumbnailSelect_Completed);
                 storyboard.Begin(this);
                 this.v_DetailPane.ShowThumbnailDetailSelect(showFlg, animationFlg);
@@ -271,6 +273,7 @@ namespace CA301UI.Common.Controls
             }
 
             if (storyboard != null) {
+                storyboard.Completed -= new EventHandler(this.ShowDetailPane_Completed);
                 storyboard.Completed += new EventHandler(this.ShowDetailPane_Completed);
                 storyboard.Begin(this);
             }
@@ -299,6 +302,7 @@ namespace CA301UI.Common.Controls
             Storyboard storyboard = this.FindResource("v2110_addThumbnail_Storyboard") as Storyboard;
 
             if (storyboard != null) {
+                storyboard.Completed -= new EventHandler(this.AddThumbnail_Completed);
                 storyboard.Completed += new EventHandler(this.AddThumbnail_Completed);
                 storyboard.Begin(this);
             }
@@ -326,6 +330,7 @@ namespace CA301UI.Common.Controls
             Storyboard storyboard = this.FindResource("v2110_deleteThumbnail_Storyboard") as Storyboard;
 
             if (storyboard != null) {
+                storyboard.Completed -= new EventHandler(this.DeleteThumbnail_Completed);
                 storyboard.Completed += new EventHandler(this.DeleteThumbnail_Completed);
                 storyboard.Begin(this);
             }
@@ -432,7 +437,8 @@ namespace CA301UI.Common.Controls
             {
                 if (this.ShowCompleted != null)
                 {
-                    sb.Completed += new EventHandler(this.ShowCompleted);
+                    sb.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    sb.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 sb.Begin(this);
             }
@@ -448,7 +454,8 @@ namespace CA301UI.Common.Controls
             {
                 if (this.HideCompleted != null)
                 {
-                    sb.Completed += new EventHandler(this.HideCompleted);
+                    sb.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    sb.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 sb.Begin(this);
             }
@@ -463,6 +470,28 @@ namespace CA301UI.Common.Controls
         /// コンポーネント非表示完了イベント
         /// </summary>
         public event EventHandler HideCompleted;
+
+        /// <summary>
+        /// 表示アニメーション完了
+        /// </summary>
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// 非表示アニメーション完了
+        /// </summary>
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
+            }
+        }
 
         /// <summary>
         /// サムネイルペインのサイズ取得
