@@ -43,6 +43,7 @@ namespace CA301UI
 			Bitmap image = new Bitmap(ms);
 			HistogramData hgData;
 			CountHistogramData(image, out hgData);
+			image.Dispose();
 
 			m_hgData = hgData;
 		}
