@@ -182,7 +182,9 @@ namespace CA301UI {
                     long duration;
                     m_iMdpController.get_Duration(out duration);
                     long pos = this.m_iMdpController.MDPStandard2MSec(duration);
-                    this.m_playPositionCB(pos);
+                    if (null != this.m_playPositionCB) {
+                        this.m_playPositionCB(pos);
+                    }
                     break;
             }
         }
@@ -954,8 +956,8 @@ namespace CA301UI {
                     uiErr = this._MDPErr2UIErr(mdpErr);
 
                 } else {
-                    if (capRateNum != 0 && playRateDenom != 0) {
-                        rate = (double)((capRateNum) / playRateDenom) / playRateNum;
+                    if (capRateDenom != 0 && playRateNum != 0) {
+                        rate = ((double)capRateNum * playRateDenom) / ((double)capRateDenom * playRateNum);
                     }
                 }
             }
