@@ -720,12 +720,19 @@ namespace CA301UI.OrganizeImages.View
                 _Start_Sakiyomi_Thread();
             }
 
-            lock (m_asyncObj_IndexQueue)
-            {// キューに追加
-                m_prevIndexQueue.Add(index);
-                m_cancel4EventLoop.Set();
-                m_wait4EventLoop.Set();
+            lock (m_asyncObj_Sakiyomi)
+            {
+                if (m_prevEventThread == null)
+                {
+                    return prevData;
+                }
+                lock (m_asyncObj_IndexQueue)
+                {// キューに追加
+                    m_prevIndexQueue.Add(index);
+                    m_cancel4EventLoop.Set();
+                    m_wait4EventLoop.Set();
 
+                }
             }
 
             return prevData;
@@ -768,12 +775,17 @@ namespace CA301UI.OrganizeImages.View
                     m_cancel4EventLoop.Reset();
                 }
 
-                PreviewDataWk dataWk = _AddStockPrevDataWk(prevWkIndex);
-
                 bool isErr = false;
                 BitmapImage bmpImage;
                 Size imgSize;
-                if (carpManager.CheckNoUseIndex(prevWkIndex) || dataWk.m_bmpImage == null)
+                PreviewDataWk dataWk;
+                // _updateMicroView may clear the stock meanwhile; the bitmap is read under its lock
+                lock (m_asyncObj_StockList)
+                {
+                    dataWk = _AddStockPrevDataWk(prevWkIndex);
+                    bmpImage = dataWk.m_bmpImage;
+                }
+                if (carpManager.CheckNoUseIndex(prevWkIndex) || bmpImage == null)
                 {
                     bmpImage = MainWindow_Controller.m_errDispImage;
                     imgSize = MainWindow_Controller.m_errDispImageSize;
@@ -781,7 +793,6 @@ namespace CA301UI.OrganizeImages.View
                 }
                 else
                 {
-                    bmpImage = dataWk.m_bmpImage;
                     if (dataWk.m_imgSize.Width == 0.0 || dataWk.m_imgSize.Height == 0.0)
                     {
                         imgSize = new Size(bmpImage.Width, bmpImage.Height);
@@ -4333,10 +4344,8 @@ namespace CA301UI.OrganizeImages.View
 
             if (showStoryboard != null)
             {
-                if (ShowCompleted != null)
-                {
-                    showStoryboard.Completed += new EventHandler(ShowCompleted);
-                }
+                showStoryboard.Completed -= ShowStoryboard_Completed;
+                showStoryboard.Completed += ShowStoryboard_Completed;
 
                 showStoryboard.Begin(this);
             }
@@ -4348,10 +4357,8 @@ namespace CA301UI.OrganizeImages.View
 
             if (showStoryboard != null)
             {
-                if (HideCompleted != null)
-                {
-                    showStoryboard.Completed += new EventHandler(HideCompleted);
-                }
+                showStoryboard.Completed -= HideStoryboard_Completed;
+                showStoryboard.Completed += HideStoryboard_Completed;
 
                 showStoryboard.Begin(this);
             }
@@ -4363,10 +4370,8 @@ namespace CA301UI.OrganizeImages.View
 
             if (showStoryboard != null)
             {
-                if (ShowCompleted != null)
-                {
-                    showStoryboard.Completed += new EventHandler(ShowCompleted);
-                }
+                showStoryboard.Completed -= ShowStoryboard_Completed;
+                showStoryboard.Completed += ShowStoryboard_Completed;
 
                 showStoryboard.Begin(this);
             }
@@ -4378,10 +4383,8 @@ namespace CA301UI.OrganizeImages.View
 
             if (showStoryboard != null)
             {
-                if (HideCompleted != null)
-                {
-                    showStoryboard.Completed += new EventHandler(HideCompleted);
-                }
+                showStoryboard.Completed -= HideStoryboard_Completed;
+                showStoryboard.Completed += HideStoryboard_Completed;
 
                 showStoryboard.Begin(this);
             }
@@ -4408,6 +4411,22 @@ namespace CA301UI.OrganizeImages.View
         public event EventHandler ShowCompleted;
 
         public event EventHandler HideCompleted;
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (ShowCompleted != null)
+            {
+                ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (HideCompleted != null)
+            {
+                HideCompleted(sender, e);
+            }
+        }
 
         #endregion
         #endregion
