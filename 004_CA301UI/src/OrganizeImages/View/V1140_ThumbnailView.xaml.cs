@@ -410,7 +410,8 @@ namespace CA301UI.OrganizeImages.View
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.ShowCompleted);
+                    storyboard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -427,7 +428,8 @@ namespace CA301UI.OrganizeImages.View
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.HideCompleted);
+                    storyboard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -441,7 +443,8 @@ namespace CA301UI.OrganizeImages.View
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.ShowCompleted);
+                    storyboard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -455,11 +458,28 @@ namespace CA301UI.OrganizeImages.View
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.HideCompleted);
+                    storyboard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
             return;
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
+            }
         }
 
         public void SetController()
