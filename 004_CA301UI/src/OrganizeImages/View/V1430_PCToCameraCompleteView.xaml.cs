@@ -1,9 +1,9 @@
 /*
  * The view shown when a transfer has finished, with a header, an image, a message and one complete
  * button. It passes the button's click on as its own event. It shows and hides itself by playing
- * its ShowStoryboard and HideStoryboard resources. Any ShowCompleted or HideCompleted listeners
- * are attached to that storyboard's Completed event just before it starts, so they run when the
- * animation ends.
+ * its ShowStoryboard and HideStoryboard resources. One handler on that storyboard's Completed
+ * event, attached once, passes the end of the animation on to any ShowCompleted or HideCompleted
+ * listeners.
  */
 using System;
 using System.Windows;
@@ -70,7 +70,8 @@ namespace CA301UI.OrganizeImages.View
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.ShowCompleted);
+                    storyboard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -87,9 +88,26 @@ namespace CA301UI.OrganizeImages.View
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.HideCompleted);
+                    storyboard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
             }
         }
 
