@@ -23,7 +23,8 @@ namespace CA301UI
 			{
 				if (showCompleteEventHandler != null)
 				{
-					storyboard.Completed += new EventHandler(showCompleteEventHandler);
+					storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+					storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
 				}
 				storyboard.Begin(this);
 			}
@@ -35,9 +36,26 @@ namespace CA301UI
 			{
 				if (hideCompleteEventHandler != null)
 				{
-					storyboard.Completed += new EventHandler(hideCompleteEventHandler);
+					storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+					storyboard.Completed += new EventHandler(HideStoryboard_Completed);
 				}
 				storyboard.Begin(this);
+			}
+		}
+
+		private void ShowStoryboard_Completed(object sender, EventArgs e)
+		{
+			if (showCompleteEventHandler != null)
+			{
+				this.showCompleteEventHandler(sender, e);
+			}
+		}
+
+		private void HideStoryboard_Completed(object sender, EventArgs e)
+		{
+			if (hideCompleteEventHandler != null)
+			{
+				this.hideCompleteEventHandler(sender, e);
 			}
 		}
 
