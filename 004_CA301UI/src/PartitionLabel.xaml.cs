@@ -23,6 +23,7 @@ namespace CA301UI
         {
             if (FindResource("addPartitionLabel_Storyboard") is System.Windows.Media.Animation.Storyboard storyBoard)
             {
+                storyBoard.Completed -= new System.EventHandler(AddPartitionLabel_Completed);
                 storyBoard.Completed += new System.EventHandler(AddPartitionLabel_Completed);
                 storyBoard.Begin(this);
             }
@@ -47,6 +48,7 @@ namespace CA301UI
         {
             if (FindResource("deletePartitionLabel_Storyboard") is System.Windows.Media.Animation.Storyboard storyBoard)
             {
+                storyBoard.Completed -= new EventHandler(DeletePartitionLabel_Completed);
                 storyBoard.Completed += new EventHandler(DeletePartitionLabel_Completed);
                 storyBoard.Begin(this);
             }
@@ -78,7 +80,8 @@ namespace CA301UI
             {
                 if (ShowCompleted != null)
                 {
-                    storyBoard.Completed += new EventHandler(ShowCompleted);
+                    storyBoard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyBoard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
                 storyBoard.Begin(this);
             }
@@ -93,10 +96,21 @@ namespace CA301UI
             {
                 if (HideCompleted != null)
                 {
-                    storyBoard.Completed += new EventHandler(HideCompleted);
+                    storyBoard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyBoard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
                 storyBoard.Begin(this);
             }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            ShowCompleted?.Invoke(sender, e);
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            HideCompleted?.Invoke(sender, e);
         }
 
         public void SetData()
