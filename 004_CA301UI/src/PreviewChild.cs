@@ -296,6 +296,8 @@ namespace CA301UI
 			}
 
 			m_bDisposed = true;
+			m_ownControl.MouseLeftButtonDown -= new MouseButtonEventHandler( m_ownControl_MouseLeftButtonDown );
+			m_ownControl.MouseLeftButtonUp -= new MouseButtonEventHandler( m_ownControl_MouseLeftButtonUp );
 			GC.SuppressFinalize( this );
 		}
 		#endregion
@@ -1013,6 +1015,8 @@ namespace CA301UI
 							}
 						}
 
+						dispSize = new Size( m_ownSize.Width * m_scaleTransform.ScaleX,
+												m_ownSize.Height * m_scaleTransform.ScaleY );
 						Move( moveBase, dispSize, HorizontalMoveDirection.None, VerticalMoveDirection.None );
 					}
 					break;
