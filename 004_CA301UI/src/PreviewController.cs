@@ -737,9 +737,9 @@ namespace CA301UI
             if (previewData.IsImageSet == true)
             {
                 m_currPreviewData = previewData;
+                m_rotateAngle = previewData.DispRotate;
                 SetPreviewImage(previewData.DispData, previewData.DispSize);
                 UpdatePreviewInfo(index);
-                m_rotateAngle = previewData.DispRotate;
             }
 
             //画像のみの表示に戻して初期化
@@ -1401,8 +1401,8 @@ namespace CA301UI
             m_mouseDevice = e.MouseDevice;
             m_childPoint = m_mouseDevice.GetPosition(m_NavigatorPane);
             m_currCaptureMode = MouseCaptureMode.Navigator;
-            // Unlike the image drag, the start point here is taken relative to the navigator pane.
-            InitiateMouseCapture(m_mouseDevice.GetPosition(m_NavigatorPane));
+            // As with the image drag, the start point here is taken relative to the preview grid.
+            InitiateMouseCapture(m_mouseDevice.GetPosition(m_PreviewPane));
         }
 
         /// <summary>
@@ -1447,6 +1447,8 @@ namespace CA301UI
         {
             // flagStatus is passed to PlayButtonStatusChanged: true when playback was paused,
             // false when it was started.
+            if (m_isDispose == true)
+                return;
             Boolean flagStatus = true;
             PlayerState state;
             m_MDPPlayer.GetPlayingState(out state);
@@ -1530,6 +1532,8 @@ namespace CA301UI
         {
             // An unsignalled event means SetMDPControlsStatus is moving the slider itself, so that
             // change is not treated as a seek.
+            if (m_isDispose == true)
+                return;
             if (m_setMDPPosEvent.WaitOne(0, false) == false)
                 return;
 
@@ -1623,6 +1627,8 @@ namespace CA301UI
         {
             // Ignores reports while stopped, so a late callback cannot move the slider away from
             // 0.
+            if (m_isDispose == true)
+                return;
             if (m_cancelMDPEvent.WaitOne(0, false) == true)
                 return;
             SetMDPControlsStatus(current);
@@ -1718,6 +1724,8 @@ namespace CA301UI
         {
             // The sender is the thumb; its templated parent is the slider being dragged, normal or
             // full-screen.
+            if (m_isDispose == true)
+                return;
             Slider moveSlider = (sender as Thumb).TemplatedParent as Slider;
             // Any pending debounced seek is cancelled and replaced by one seek to the final thumb
             // position.
@@ -2327,11 +2335,11 @@ namespace CA301UI
         /// </summary>
         private void SetProgressThread()
         {
-            // Signals StartProgressThread, then clears the exit event that the caller set to stop
-            // any previous worker.
-            m_threadStartEvent.Set();
-
+            // Clears the exit event that the caller set to stop any previous worker, then signals
+            // StartProgressThread.
             m_threadExitEvent.Reset();
+
+            m_threadStartEvent.Set();
 
             WaitHandle[] handles;
             int waitIndex = 0;
