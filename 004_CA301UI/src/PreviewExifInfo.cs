@@ -83,9 +83,7 @@ namespace CA301UI
         {
             m_thmData = null;
             m_dataInfo = null;
-            m_lstTitleString.Clear();
             m_lstTitleString = null;
-            m_lstValueString.Clear();
             m_lstValueString = null;
         }
     }
