@@ -209,7 +209,7 @@ namespace CA301UI.Print.View {
             {
                 type = ThumbDataWk.ObjectType.Movie;
             }
-            else if (_carp.GetFileKindType(index) == FileKindType.JPG)
+            else if (_carp.GetFileKindType(index) == FileKindType.RAW)
             {
                 type = ThumbDataWk.ObjectType.Raw;
             }
@@ -1513,7 +1513,8 @@ namespace CA301UI.Print.View {
             {
                 if (ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(ShowCompleted);
+                    storyboard.Completed -= ShowStoryboard_Completed;
+                    storyboard.Completed += ShowStoryboard_Completed;
                 }
                 storyboard.Begin(this);
             }
@@ -1526,9 +1527,26 @@ namespace CA301UI.Print.View {
             {
                 if (HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(HideCompleted);
+                    storyboard.Completed -= HideStoryboard_Completed;
+                    storyboard.Completed += HideStoryboard_Completed;
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (ShowCompleted != null)
+            {
+                ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (HideCompleted != null)
+            {
+                HideCompleted(sender, e);
             }
         }
         #endregion
