@@ -2,8 +2,8 @@
  * Provides a print-complete screen that passes its button click on to listeners and fades in and
  * out. The constructor hooks the button after InitializeComponent creates it. A click raises
  * SelectedPrintCompleteButton with this view as sender and the original routed event args. Show
- * and Hide each look up an opacity storyboard in the control's resources, attach the matching
- * ShowCompleted or HideCompleted handlers when any are subscribed, and start it on this control.
+ * and Hide each look up an opacity storyboard in the control's resources, attach once a handler
+ * that raises ShowCompleted or HideCompleted when any are subscribed, and start it on this control.
  */
 using System;
 using System.Windows;
@@ -59,16 +59,15 @@ namespace CA301UI.Print.View
         /// </summary>
         public void Show()
         {
-            // This storyboard fades Opacity from 0 to 1 over 0.3 seconds. Handlers that subscribe
-            // to ShowCompleted after this call are not attached for this run, since the delegate
-            // is read here.
+            // This storyboard fades Opacity from 0 to 1 over 0.3 seconds.
             Storyboard storyboard = FindResource("ShowStoryboard") as Storyboard;
             if (storyboard != null)
             {
                 // 「表示アニメーション終了」イベントを登録
                 if (ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(ShowCompleted);
+                    storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
                 // アニメーション開始
                 storyboard.Begin(this);
@@ -88,10 +87,33 @@ namespace CA301UI.Print.View
                 // 「非表示アニメーション終了」イベントを登録
                 if (HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(HideCompleted);
+                    storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
                 // アニメーション開始
                 storyboard.Begin(this);
+            }
+        }
+
+        /// <summary>
+        /// 表示アニメーション終了
+        /// </summary>
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (ShowCompleted != null)
+            {
+                ShowCompleted(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// 非表示アニメーション終了
+        /// </summary>
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (HideCompleted != null)
+            {
+                HideCompleted(sender, e);
             }
         }
 
