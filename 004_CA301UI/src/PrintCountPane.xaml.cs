@@ -51,6 +51,7 @@ namespace CA301UI
             {
                 storyBoard.Begin(this);
 
+                storyBoard.Completed -= new EventHandler(this.ShowThumbnailPrintCountAccentuate_Completed);
                 storyBoard.Completed += new EventHandler(this.ShowThumbnailPrintCountAccentuate_Completed);
             }
         }
@@ -72,7 +73,8 @@ namespace CA301UI
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyBoard.Completed += new EventHandler(this.ShowCompleted);
+                    storyBoard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    storyBoard.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 storyBoard.Begin(this);
             }
@@ -87,9 +89,26 @@ namespace CA301UI
             {
                 if (this.HideCompleted != null)
                 {
-                    storyBoard.Completed += new EventHandler(this.HideCompleted);
+                    storyBoard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    storyBoard.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 storyBoard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
             }
         }
 
