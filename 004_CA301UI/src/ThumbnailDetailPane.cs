@@ -27,7 +27,8 @@ namespace CA301UI
             {
                 if (ShowCompleted != null)
                 {
-                    showStoryboard.Completed += new EventHandler(ShowCompleted);
+                    showStoryboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    showStoryboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
 
                 showStoryboard.Begin(this);
@@ -43,11 +44,27 @@ namespace CA301UI
             {
                 if (HideCompleted != null)
                 {
-                    hideStoryboard.Completed +=
-                        new EventHandler(this.HideCompleted);
+                    hideStoryboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    hideStoryboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 hideStoryboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (ShowCompleted != null)
+            {
+                ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (HideCompleted != null)
+            {
+                HideCompleted(sender, e);
             }
         }
 
