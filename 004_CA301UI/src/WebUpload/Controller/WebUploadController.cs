@@ -93,10 +93,10 @@ namespace CA301UI.WebUpload.Controller
                         nextView.SelectedMenuButton += new EventHandler(TransMenuView);
                         nextView.SelectedFullScreenButton += new EventHandler(TransFullScreen);
                         nextView.SelectedNormalScreenButton += new EventHandler(TransNormalScreen);
-                        nextView.SelectedShowSettingViewButton += new EventHandler(TransSettingViewEventHandler);
-                        nextView.SelectedVersionInformationViewButton += new EventHandler(TransVersionInformationViewEventHandler);
-                        nextView.SelectedHelpViewButton += new EventHandler(TransHelpViewEventHandler);
-                        nextView.ActionEvent += new ParentActionEvent(ActionEvent);
+                        nextView.SelectedShowSettingViewButton += new EventHandler(TransSettingView);
+                        nextView.SelectedVersionInformationViewButton += new EventHandler(TransVersionInformationView);
+                        nextView.SelectedHelpViewButton += new EventHandler(TransHelpView);
+                        nextView.ActionEvent += new ParentActionEvent(_ActionEvent);
 
                         m_nextView = nextView;
                         break;
@@ -108,9 +108,9 @@ namespace CA301UI.WebUpload.Controller
                         nextView = new V6140_ThumbnailView();
                         m_V6140_ThumbnailView = nextView;
                         nextView.SelectedMenuButton += new EventHandler(TransMenuView);
-                        nextView.SelectedShowSettingViewButton += new EventHandler(TransSettingViewEventHandler);
-                        nextView.SelectedVersionInformationViewButton += new EventHandler(TransVersionInformationViewEventHandler);
-                        nextView.SelectedHelpViewButton += new EventHandler(TransHelpViewEventHandler);
+                        nextView.SelectedShowSettingViewButton += new EventHandler(TransSettingView);
+                        nextView.SelectedVersionInformationViewButton += new EventHandler(TransVersionInformationView);
+                        nextView.SelectedHelpViewButton += new EventHandler(TransHelpView);
 
                         m_nextView = nextView;
                         break;
@@ -175,6 +175,42 @@ namespace CA301UI.WebUpload.Controller
             if (TransCloseDialogEventHandler != null)
             {
                 this.TransCloseDialogEventHandler(this, e);
+            }
+        }
+
+        /// <summary>設定画面表示ボタンクリックイベント</summary>
+        private void TransSettingView(object sender, EventArgs e)
+        {
+            if (TransSettingViewEventHandler != null)
+            {
+                this.TransSettingViewEventHandler(sender, e);
+            }
+        }
+
+        /// <summary>バージョン情報表示ボタンクリックイベント</summary>
+        private void TransVersionInformationView(object sender, EventArgs e)
+        {
+            if (TransVersionInformationViewEventHandler != null)
+            {
+                this.TransVersionInformationViewEventHandler(sender, e);
+            }
+        }
+
+        /// <summary>ヘルプ表示ボタンクリックイベント</summary>
+        private void TransHelpView(object sender, EventArgs e)
+        {
+            if (TransHelpViewEventHandler != null)
+            {
+                this.TransHelpViewEventHandler(sender, e);
+            }
+        }
+
+        /// <summary>画面からのアクション通知</summary>
+        private void _ActionEvent(object sender, ActionType actionType, ActionComplete actionComplete)
+        {
+            if (ActionEvent != null)
+            {
+                this.ActionEvent(sender, actionType, actionComplete);
             }
         }
 
