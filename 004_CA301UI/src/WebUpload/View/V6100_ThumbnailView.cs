@@ -951,11 +951,19 @@ namespace CA301UI.WebUpload.View
         this._Start_Sakiyomi_Thread();
       }
 
-      lock (this.m_asyncObj_IndexQueue)
+      lock (this.m_asyncObj_Sakiyomi)
       {
-        this.m_prevIndexQueue.Add(index);
-        this.m_cancel4EventLoop.Set();
-        this.m_wait4EventLoop.Set();
+        // 他スレッドで先読みスレッドが終了済みなら要求も捨てる
+        if (this.m_prevEventThread == null)
+        {
+          return (data);
+        }
+        lock (this.m_asyncObj_IndexQueue)
+        {
+          this.m_prevIndexQueue.Add(index);
+          this.m_cancel4EventLoop.Set();
+          this.m_wait4EventLoop.Set();
+        }
       }
 
       return (data);
@@ -1005,13 +1013,18 @@ namespace CA301UI.WebUpload.View
           this.m_cancel4EventLoop.Reset();
         }
 
-        PreviewDataWk prevDataWk = this._AddStockPrevDataWk(index);
-
         bool isNotRound = false;
         BitmapImage bmpImg;
         Size imgSize;
 
-        if ((cpm.CheckNoUseIndex(index) == true) || (prevDataWk.m_bmpImage == null))
+        PreviewDataWk prevDataWk;
+        // _updateMicroViewによるストッククリアと競合しないようロック内でビットマップを取る
+        lock (this.m_asyncObj_StockList)
+        {
+          prevDataWk = this._AddStockPrevDataWk(index);
+          bmpImg = prevDataWk.m_bmpImage;
+        }
+        if ((cpm.CheckNoUseIndex(index) == true) || (bmpImg == null))
         {
           bmpImg = MainWindow_Controller.m_errDispImage;
           imgSize = MainWindow_Controller.m_errDispImageSize;
@@ -1019,7 +1032,6 @@ namespace CA301UI.WebUpload.View
         }
         else
         {
-          bmpImg = prevDataWk.m_bmpImage;
           if ((prevDataWk.m_imgSize.Width == 0) || (prevDataWk.m_imgSize.Height == 0))
           {
             imgSize = new Size(bmpImg.Width, bmpImg.Height);
@@ -2664,6 +2676,8 @@ namespace CA301UI.WebUpload.View
             this.m_muyMutex = new Mutex(true, MUY_MUTEX_NAME, out isCreateMutex);
             if (isCreateMutex == false)
             {
+              this.m_muyMutex.Close();
+              this.m_muyMutex = null;
               retError.SetError(ErrorComponentID.UI, UIErrorID.ERROR_MUY_EXEC_ERROR);
             }
             else
@@ -2673,6 +2687,12 @@ namespace CA301UI.WebUpload.View
               {
                 ActionComplete completed = new ActionComplete(this._MuyActionComplete);
                 this.ActionEvent(this, ActionType.TransMuy, completed);
+              }
+              else
+              {
+                this.m_muyMutex.Close();
+                this.m_muyMutex = null;
+                this.SetEnableMuyActionButton(true);
               }
             }
           }
@@ -4267,7 +4287,8 @@ namespace CA301UI.WebUpload.View
       {
         if (this.ShowCompleted != null)
         {
-          wk_sb.Completed += new EventHandler(this.ShowCompleted);
+          wk_sb.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+          wk_sb.Completed += new EventHandler(this.ShowStoryboard_Completed);
         }
         wk_sb.Begin(this);
       }
@@ -4284,13 +4305,30 @@ namespace CA301UI.WebUpload.View
       {
         if (this.HideCompleted != null)
         {
-          wk_sb.Completed += new EventHandler(this.HideCompleted);
+          wk_sb.Completed -= new EventHandler(this.HideStoryboard_Completed);
+          wk_sb.Completed += new EventHandler(this.HideStoryboard_Completed);
         }
         wk_sb.Begin(this);
       }
     }
 
     public event EventHandler HideCompleted;
+
+    private void ShowStoryboard_Completed(object sender, EventArgs e)
+    {
+      if (this.ShowCompleted != null)
+      {
+        this.ShowCompleted(sender, e);
+      }
+    }
+
+    private void HideStoryboard_Completed(object sender, EventArgs e)
+    {
+      if (this.HideCompleted != null)
+      {
+        this.HideCompleted(sender, e);
+      }
+    }
     #endregion
 
     #region ShowHide文アニメーション無しのShowの実装
@@ -4301,7 +4339,8 @@ namespace CA301UI.WebUpload.View
       {
         if (this.ShowCompleted != null)
         {
-          storyboard.Completed += new EventHandler(this.ShowCompleted);
+          storyboard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+          storyboard.Completed += new EventHandler(this.ShowStoryboard_Completed);
         }
         storyboard.Begin(this);
       }
@@ -4316,7 +4355,8 @@ namespace CA301UI.WebUpload.View
       {
         if (this.HideCompleted != null)
         {
-          storyboard.Completed += new EventHandler(this.HideCompleted);
+          storyboard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+          storyboard.Completed += new EventHandler(this.HideStoryboard_Completed);
         }
         storyboard.Begin(this);
       }
