@@ -346,9 +346,26 @@ namespace CA301UI.WebUpload.View
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(ShowCompleted);
+                    storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
             }
         }
 
@@ -359,7 +376,8 @@ namespace CA301UI.WebUpload.View
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(HideCompleted);
+                    storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 storyboard.Begin(this);
@@ -373,7 +391,8 @@ namespace CA301UI.WebUpload.View
             {                
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(ShowCompleted);
+                    storyboard.Completed -= new EventHandler(ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -386,7 +405,8 @@ namespace CA301UI.WebUpload.View
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(HideCompleted);
+                    storyboard.Completed -= new EventHandler(HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(HideStoryboard_Completed);
                 }
 
                 storyboard.Begin(this);
