@@ -77,7 +77,7 @@ namespace MovieUploaderForYouTube
             {
                 retParseInfo.IsThumb = true;
                 retParseInfo.IsNeedIplParse = true;
-                retParseInfo.ParseFilePath = Path.GetDirectoryName(_path) + @"\" + Path.GetFileNameWithoutExtension(_path)+ ".thm";
+                retParseInfo.ParseFilePath = Path.Combine(Path.GetDirectoryName(_path), Path.GetFileNameWithoutExtension(_path) + ".thm");
                 // The size passed is always the movie's own, even though the thumbnail is what
                 // gets parsed.
                 retParseInfo.IsSupportFormat = IsJudgeSupportedMov(iliplParser, retParseInfo.ParseFilePath, new FileInfo(_path).Length);
