@@ -37,7 +37,7 @@ namespace MovieUploaderForYouTube
             {
                 info.IsThumb = true;
                 // Same folder and base name as the CRW file, with the extension replaced by .thm.
-                info.ParseFilePath = Path.GetDirectoryName(_path) + @"\" + Path.GetFileNameWithoutExtension(_path) + ".thm";
+                info.ParseFilePath = Path.Combine(Path.GetDirectoryName(_path), Path.GetFileNameWithoutExtension(_path) + ".thm");
                 info.IsNeedIplParse = true;
                 
             }
