@@ -253,6 +253,7 @@ namespace MovieUploaderForYouTube
                     UIErrorID.ERR_WRONG_BROWSER_SETTING);
                 _errorDialog.SetDialog(_error);
                 _errorDialog.ShowDialog_custom();
+                _errorDialog.Dispose();
             }
         }
         #endregion
