@@ -192,7 +192,8 @@ namespace CA301UI.Menu.View
             {
                 if (this.ShowCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.ShowCompleted);
+                    storyboard.Completed -= new EventHandler(this.ShowStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.ShowStoryboard_Completed);
                 }
                 storyboard.Begin(this);
             }
@@ -205,9 +206,26 @@ namespace CA301UI.Menu.View
             {
                 if (this.HideCompleted != null)
                 {
-                    storyboard.Completed += new EventHandler(this.HideCompleted);
+                    storyboard.Completed -= new EventHandler(this.HideStoryboard_Completed);
+                    storyboard.Completed += new EventHandler(this.HideStoryboard_Completed);
                 }
                 storyboard.Begin(this);
+            }
+        }
+
+        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.ShowCompleted != null)
+            {
+                this.ShowCompleted(sender, e);
+            }
+        }
+
+        private void HideStoryboard_Completed(object sender, EventArgs e)
+        {
+            if (this.HideCompleted != null)
+            {
+                this.HideCompleted(sender, e);
             }
         }
 
