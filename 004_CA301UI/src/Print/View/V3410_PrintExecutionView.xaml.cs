@@ -50,7 +50,8 @@ namespace CA301UI.Print.View
             {
                 if( this.ShowCompleted != null )
                 {
-                    showStoryboard.Completed += new EventHandler( this.ShowCompleted );
+                    showStoryboard.Completed -= new EventHandler( this.ShowStoryboard_Completed );
+                    showStoryboard.Completed += new EventHandler( this.ShowStoryboard_Completed );
                 }
 
                 showStoryboard.Begin( this );
@@ -64,12 +65,30 @@ namespace CA301UI.Print.View
             {
                 if( this.HideCompleted != null )
                 {
-                    hideStoryboard.Completed += new EventHandler( this.HideCompleted );
+                    hideStoryboard.Completed -= new EventHandler( this.HideStoryboard_Completed );
+                    hideStoryboard.Completed += new EventHandler( this.HideStoryboard_Completed );
                 }
 
                 hideStoryboard.Begin( this );
             }            
         }
+
+        private void ShowStoryboard_Completed( object sender, EventArgs e )
+        {
+            if( this.ShowCompleted != null )
+            {
+                this.ShowCompleted( sender, e );
+            }
+        }
+
+        private void HideStoryboard_Completed( object sender, EventArgs e )
+        {
+            if( this.HideCompleted != null )
+            {
+                this.HideCompleted( sender, e );
+            }
+        }
+
         /// <summary>
         /// IView.SetData の実装
         /// </summary>
