@@ -353,8 +353,8 @@ namespace CA301UI.Common.Controls
             MemoryStream stream = new MemoryStream(imageData);
 
             BitmapImage imageSource = new BitmapImage();
-            // A stream that cannot be decoded makes EndInit throw. The catch returns early and
-            // leaves the previous thumbnail and size in place.
+            // A stream that cannot be decoded makes EndInit throw. The catch clears the thumbnail
+            // and the size, so no stale image is reported.
             try
             {
                 imageSource.BeginInit();
@@ -363,6 +363,9 @@ namespace CA301UI.Common.Controls
             }
             catch
             {
+                this.m_width = 0;
+                this.m_height = 0;
+                this.v_CameraSetThumbnailImage.Source = null;
                 return;
             }
 
