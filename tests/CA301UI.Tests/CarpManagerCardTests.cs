@@ -335,6 +335,38 @@ namespace CA301UI.Tests
         }
 
         [Fact]
+        public void ASecondTransferOrDeleteIsRefusedAndLeavesTheRunningOneAlone()
+        {
+            Connect();
+            List<CarpManager.ProgressKind> kinds = new List<CarpManager.ProgressKind>();
+            List<UIErrorID> refused = new List<UIErrorID>();
+            m_cm.UnregisterTransProgressCB();
+            m_cm.RegisterTransProgressCB((kind, done, total, count, totalCount, sender) =>
+            {
+                kinds.Add(kind);
+                if (kind != CarpManager.ProgressKind.Doing || refused.Count > 0) return;
+                refused.Add(m_cm.TransferGroup(new List<int> { 0 }).ErrorID);
+                refused.Add(m_cm.TransferGroup(new List<int> { 1 }).ErrorID);
+            });
+            Assert.False(m_cm.AllTransferGroup().IsError);
+            Assert.Equal(new[] { UIErrorID.ERROR_ACCESS_DENIED, UIErrorID.ERROR_ACCESS_DENIED }, refused.ToArray());
+            Assert.Equal(1, kinds.Count(k => k == CarpManager.ProgressKind.End));   // the running one's only
+            Assert.Equal(8, DestFiles().Length);
+
+            List<int> removed, removed2;
+            refused.Clear();
+            UIError err = m_cm.RemoveGroup(new List<int> { IndexOf("IMG_0002.JPG") }, (kind, done, total, count, totalCount, sender) =>
+            {
+                if (kind != CarpManager.ProgressKind.Doing) return;
+                refused.Add(m_cm.RemoveGroup(new List<int> { IndexOf("IMG_0003.JPG") }, null, out removed2).ErrorID);
+                refused.Add(m_cm.RemoveGroup(new List<int> { IndexOf("IMG_0003.JPG") }, null, out removed2).ErrorID);
+            }, out removed);
+            Assert.False(err.IsError);
+            Assert.Equal(new[] { UIErrorID.ERROR_ACCESS_DENIED, UIErrorID.ERROR_ACCESS_DENIED }, refused.ToArray());
+            Assert.True(File.Exists(Path.Combine(m_card, "DCIM", "100TEST", "IMG_0003.JPG")));
+        }
+
+        [Fact]
         public void PcToCameraRefusesTheSameImageAndUnsupportedFiles()
         {
             Connect();

@@ -31,6 +31,22 @@ namespace CA301UI.Tests
         }
 
         /// <summary>
+        /// The settings window's OK removes the programs taken off its list by name; a program
+        /// sharing its path with an earlier entry must not take that entry's path with it.
+        /// </summary>
+        [Fact]
+        public void RemovingAProgramKeepsTheOtherNamesOnTheirPaths()
+        {
+            AppSettings settings = new AppSettings();
+            settings.AddExecutionApplication(new AppInfo("Viewer", "/opt/viewer.exe", AppSettings.ExecAppType.Others));
+            settings.AddExecutionApplication(new AppInfo("Editor", "/opt/editor.exe", AppSettings.ExecAppType.Others));
+            settings.AddExecutionApplication(new AppInfo("Viewer 2", "/opt/viewer.exe", AppSettings.ExecAppType.Others));
+            settings.RemoveExecutionApplication("Viewer 2");
+            Assert.Equal(new[] { "Viewer=/opt/viewer.exe", "Editor=/opt/editor.exe" },
+                         System.Array.ConvertAll(settings.execAppList, app => app.Name + "=" + app.Path));
+        }
+
+        /// <summary>
         /// The settings window's OK (V5100_SettingWindow._ApplySetting) writes AppSettings.xml at
         /// once; the next start loads it and starts the auto import, runs the added program after
         /// import and keeps the chosen destination instead of the default one.
