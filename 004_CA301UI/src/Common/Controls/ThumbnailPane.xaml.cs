@@ -1,519 +1,494 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Media.Animation;
-using System.Windows.Converters;
-using CA301UI.Common.Converters;
-using CommonServiceFramework;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Imaging;
+
+
 namespace CA301UI.Common.Controls
 {
     /// <summary>
-    /// サムネイルペインを管理するクラス
+    /// ThumbnailPane.xaml の相互作用ロジック
     /// </summary>
-    public partial class CameraToPCThumbnail
+    public partial class ThumbnailPane : UserControl
     {
-        #region イベント
+        #region public メソッド 
 
+        public ThumbnailPane()
+        {
+            this.InitializeComponent();
 
+            this.v_ThumbnailImage.Loaded += new RoutedEventHandler(v_ThumbnailImage_Loaded);
+
+            this.m_showRightBottomShadowStoryboard = this.FindResource("showRightBottomShadow_Storyboard") as Storyboard;
+            this.m_showRightBottomShadowStoryboard.Name = "showRightBottomShadow_Storyboard";
+
+            this.m_hideRightBottomShadowStoryboard = this.FindResource("hideRightBottomShadow_Storyboard") as Storyboard;
+            this.m_hideRightBottomShadowStoryboard.Name = "hideRightBottomShadow_Storyboard";
+
+            this.m_showRightTopShadowStoryboard = this.FindResource("showRightTopShadow_Storyboard") as Storyboard;
+            this.m_showRightTopShadowStoryboard.Name = "showRightTopShadow_Storyboard";
+
+            this.m_hideRightTopShadowStoryboard = this.FindResource("hideRightTopShadow_Storyboard") as Storyboard;
+            this.m_hideRightTopShadowStoryboard.Name = "hideRightTopShadow_Storyboard";
+
+            this.m_showLeftTopShadowStoryboard = this.FindResource("showLeftTopShadow_Storyboard") as Storyboard;
+            this.m_showLeftTopShadowStoryboard.Name = "showLeftTopShadow_Storyboard";
+
+            this.m_hideLeftTopShadowStoryboard = this.FindResource("hideLeftTopShadow_Storyboard") as Storyboard;
+            this.m_hideLeftTopShadowStoryboard.Name = "hideLeftTopShadow_Storyboard";
+
+            this.m_showLeftBottomShadowStoryboard = this.FindResource("showLeftBottomShadow_Storyboard") as Storyboard;
+            this.m_showLeftBottomShadowStoryboard.Name = "m_showLeftBottomShadowStoryboard";
+
+            this.m_hideLeftBottomShadowStoryboard = this.FindResource("hideLeftBottomShadow_Storyboard") as Storyboard;
+            this.m_hideLeftBottomShadowStoryboard.Name = "hideLeftBottomShadow_Storyboard";
+        }
 
         /// <summary>
-        /// サムネイル回転アニメーション完了時発生するイベント
+        /// サムネイル画像の読み込みが完了されたときに呼ばれる（各画像ファイルで1回ずつ呼ばれる）
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void v_ThumbnailImage_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (this.v_ThumbnailImage.ActualHeight >= this.v_ThumbnailImage.ActualWidth)
+            {
+                //高さを補正
+                this.v_ThumbnailImageWidthAdjustRectangle.Visibility = Visibility.Collapsed;
+                this.v_ThumbnailImageHeightAdjustRectangle.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                this.v_ThumbnailImageWidthAdjustRectangle.Visibility = Visibility.Visible;
+                this.v_ThumbnailImageHeightAdjustRectangle.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// サムネイル画像のアイコン（表示アイコンを指定する）
+        /// </summary>
+        /// <param name="showThumbnailIconList">表示するサムネイルアイコンのリスト</param>
+        public void SetThumbnailIcon(List<THUMBNAIL_ICON> showThumbnailIconList)
+        {
+            // アイコン初期化（全部非表示）
+            this.v_DPOFThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_ProtectThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_UntransferImageThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_ReductionImageThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_MusicThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_MovieThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_RAWThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_RAWJPEGThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_StitchThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_CannotImageThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_HighspeedThumbnailIcon.Visibility = Visibility.Hidden;
+            this.v_MovieDigestThumbnailIcon.Visibility = Visibility.Hidden;
+            // 指定されたアイコンのみ表示
+            for (int i = 0; i < showThumbnailIconList.Count; i++)
+            {
+                THUMBNAIL_ICON thumbnailIcon = showThumbnailIconList[i];
+                switch (thumbnailIcon)
+                {
+                    case THUMBNAIL_ICON.DPOF:
+                        this.v_DPOFThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.PROTECT:
+                        this.v_ProtectThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.UNTRANSFER:
+                        this.v_UntransferImageThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.REDUCTION:
+                        this.v_ReductionImageThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.MUSIC:
+                        this.v_MusicThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.MOVIE:
+                        this.v_MovieThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.RAW:
+                        this.v_RAWThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.RAWJPEG:
+                        this.v_RAWJPEGThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.STITCH:
+                        this.v_StitchThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.CANNOT:
+                        this.v_CannotImageThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.HIGH_SPEED:
+                        this.v_HighspeedThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                    case THUMBNAIL_ICON.MOVIE_DIGEST:
+                        this.v_MovieDigestThumbnailIcon.Visibility = Visibility.Visible;
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 回転方向
+        /// </summary>
+        public enum ROTATE
+        {
+            RIGHT = 0,
+            LEFT,
+        } ;
+
+        /// <summary>
+        /// 回転（右）
+        /// </summary>
+        public void RotateRightThumbnail()
+        {
+            double rotateAngle = 0;
+            rotateAngle = this.GetRotateAngle(ThumbnailPane.ROTATE.RIGHT);
+            this.RotateThumbnail(rotateAngle, true);
+        }
+
+        /// <summary>
+        /// 回転（左）
+        /// </summary>
+        public void RotateLeftThumbnail()
+        {
+            double rotateAngle = 0;
+            rotateAngle = this.GetRotateAngle(ThumbnailPane.ROTATE.LEFT);
+            this.RotateThumbnail(rotateAngle, true);
+        }
+
+        /// <summary>
+        /// 回転角度を取得する
+        /// </summary>
+        /// <param name="rotate">回転</param>
+        /// <returns>回転角度</returns>
+        private double GetRotateAngle(ThumbnailPane.ROTATE rotate)
+        {
+            double rotateAngle = 0;
+            switch (rotate)
+            {
+                case ROTATE.RIGHT:
+                    {
+                        rotateAngle = this.m_rotateAngle + 90;
+                        break;
+                    }
+                case ROTATE.LEFT:
+                    {
+                        rotateAngle = this.m_rotateAngle - 90;
+                        break;
+                    }
+            }
+            return rotateAngle;
+        }
+
+        /// <summary>
+        /// 画像ファイルの撮影日 
+        /// </summary>
+        public string PhotographDate
+        {
+            get { return this.m_photographDate; }
+            set { this.m_photographDate = value; }
+        }
+
+        /// <summary>
+        /// 画像ファイル名
+        /// </summary>
+        public string FileName
+        {
+            get { return this.m_fileName; }
+            set { this.m_fileName = value; }
+        }
+
+        /// <summary>
+        /// 回転が完了したら発行する
         /// </summary>
         public event EventHandler CompletedRotateThumbnail;
 
         /// <summary>
-        /// サムネイル外側ビジュアル表示アニメーション完了時発生するイベント
+        /// サムネイル画像の回転
         /// </summary>
-        public event EventHandler CompletedShowThumbnailFocus;
-
-        /// <summary>
-        /// サムネイル選択ビジュアル表示アニメーション完了時発生するイベント
-        /// </summary>
-        public event EventHandler CompletedShowThumbnailSelect;
-
-        /// <summary>
-        /// 詳細ペイン表示アニメーション完了時発生するイベント
-        /// </summary>
-        public event EventHandler CompletedShowDetailPane;
-        /// <summary>
-        /// サムネイル追加アニメーション完了時発生するイベント
-        /// </summary>
-        public event EventHandler CompletedAddThumbnail;
-
-        /// <summary>
-        /// サムネイル削除アニメーション完了時発生するイベント
-        /// </summary>
-        public event EventHandler CompletedDeleteThumbnail;
-
-        /// <summary>
-        /// サムネイル上でマウスを左クリックしたときに発生するイベント
-        /// </summary>
-        public event EventHandler Selected;
-        #endregion
-        public enum MODE
+        /// <param name="angle">回転角</param>
+        public void RotateThumbnail(double angle, bool animationFlg)
         {
-            NORMAL = 0,
-            DETAIL
-        };
-        #region メンバ変数
-        // 表示モード
-        private MODE m_viewMode;
-        private PictureData m_imageData;
-        #endregion
-
-        #region コンストラクタ
-        /// <summary>
-        /// コンストラクタ
-        /// </summary>
-        public CameraToPCThumbnail()
-        {
-            this.InitializeComponent();
-            this.MouseLeftButtonDown += new MouseButtonEventHandler(OrganizeImagesThumbnail_MouseLeftButtonDown);
-            this.MouseEnter += new MouseEventHandler(CameraToPCThumbnail_MouseEnter);
-            this.v_ThumbnailPane.CompletedRotateThumbnail += new EventHandler(v_ThumbnailPane_CompletedRotateThumbnail);
-            this.CameraToPCContextMenu.Visibility = System.Windows.Visibility.Hidden;
-        }
-        #endregion
-
-        #region [ハンドラ] サムネイルオーバーレイ関連
-        /// <summary>
-        /// マウスがオーバーレイ領域に入ったときに発生するイベント
-        /// (マウス左ボタンのクリックイベントは、発火しないことに注意すること)
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(このサムネイル)</param>
-        /// <param name="e">イベント引数</param>
-        private void CameraToPCThumbnail_MouseEnter(object sender, MouseEventArgs e)
-        {
-            RefreshTooltip();
-        }
-        #endregion
-
-        #region プロパティ
-        /// <summary>
-        /// 撮影日取得アクセサ
-        /// </summary>
-        public string PhotographDate { get { return this.v_DetailPane.v_PhotographDateLabel.Text; } }
-
-        /// <summary>
-        /// ファイル名取得アクセサ
-        /// </summary>
-        public string FileName { get { return this.v_DetailPane.v_FileNameLabel.Text; } }
-        #endregion
-
-        #region パブリックメソッド
-        /// <summary>
-        /// サムネイルを右回転させる
-        /// </summary>
-        public void RotateRightThumbnail()
-        {
-            this.v_ThumbnailPane.RotateRightThumbnail();
-        }
-
-        /// <summary>
-        /// サムネイルを左回転させる
-        /// </summary>
-        public void RotateLeftThumbnail()
-        {
-            this.v_ThumbnailPane.RotateLeftThumbnail();
-        }
-
-        /// <summary>
-        /// サムネイルを回転させる
-        /// </summary>
-        /// <param name="angle">角度</param>
-        public void RotateThumbnail(double angle)
-        {
-            this.v_ThumbnailPane.RotateThumbnail(angle,false);
-        }
-        #endregion
-
-        #region [ハンドラ] サムネイル関連
-        /// <summary>
-        /// サムネイル回転アニメーション完了時発生するイベント
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(サムネイルペイン)</param>
-        /// <param name="e">イベント引数</param>
-        private void v_ThumbnailPane_CompletedRotateThumbnail(object sender, EventArgs e)
-        {
-            if (this.CompletedRotateThumbnail != null)
+            DoubleKeyFrame doubleKeyFrame = null;
+            if (this.m_rotateStoryboard != null)
             {
-                this.CompletedRotateThumbnail(this, e);
+                this.m_rotateStoryboard.Completed -= new EventHandler(this.RotateThumbnail_Completed);
             }
-        }
-        #endregion
-
-        #region [責務] サムネイル外側ビジュアル表示アニメーション
-        /// <summary>
-        /// サムネイル外側ビジュアル表示アニメーション開始
-        /// </summary>
-        /// <param name="showFlg">
-        /// true: サムネイル外側ビジュアル表示開始
-        /// false: サムネイル外側ビジュアル非表示開始
-        /// </param>
-        /// <param name="animationFlg">
-        /// true: サムネイル外側ビジュアルアニメーションあり
-        /// false: サムネイル外側ビジュアルアニメーションなし
-        /// </param>
-        public void ShowThumbnailFocus(Boolean showFlg, Boolean animationFlg)
-        {
-            Storyboard storyboard;
-            if (showFlg) {
-                if (animationFlg) {
-                    storyboard = this.FindResource("v2110_showThumbnailFocus_Storyboard") as Storyboard;
-                } else {
-                    storyboard = this.FindResource("v2110_showThumbnailFocus_NoAnimation_Storyboard") as Storyboard;
-                }
-            } else {
-                if (animationFlg) {
-                    storyboard = this.FindResource("v2110_hideThumbnailFocus_Storyboard") as Storyboard;
-                } else {
-                    storyboard = this.FindResource("v2110_hideThumbnailFocus_NoAnimation_Storyboard") as Storyboard;
-                }
-            }
-
-            if (storyboard != null) {
-                storyboard.Completed -= new EventHandler(this.ShowThumbnailFocus_Completed);
-                storyboard.Completed += new EventHandler(this.ShowThumbnailFocus_Completed);
-                storyboard.Begin(this);
-            }
-        }
-
-        /// <summary>
-        /// サムネイル外側ビジュアル表示アニメーション完了
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(this)</param>
-        /// <param name="e">イベント引数</param>
-        private void ShowThumbnailFocus_Completed(object sender, EventArgs e)
-        {
-            if (this.CompletedShowThumbnailFocus != null) {
-                this.CompletedShowThumbnailFocus(this, e);
-            }
-        }
-        #endregion
-
-        #region サムネイル選択ビジュアル表示アニメーション
-        /// <summary>
-        /// サムネイル選択ビジュアル表示アニメーション
-        /// </summary>
-        /// <param name="showFlg">
-        /// true: サムネイル選択ビジュアル表示開始
-        /// false: サムネイル選択ビジュアル非表示開始
-        /// </param>
-        /// <param name="animationFlg">
-        /// true: サムネイル選択ビジュアルアニメーションあり
-        /// false: サムネイル選択ビジュアルアニメーションなし
-        /// </param>
-        public void ShowThumbnailSelect(Boolean showFlg, Boolean animationFlg)
-        {
-            Storyboard storyboard;
-            if (showFlg) {
-                if (animationFlg) {
-                    storyboard = this.FindResource("v2110_showThumbnailSelect_Storyboard") as Storyboard;
-                } else {
-                    storyboard = this.FindResource("v2110_showThumbnailSelect_NoAnimation_Storyboard") as Storyboard;
-                }
-            } else {
-                if (animationFlg) {
-                    storyboard = this.FindResource("v2110_hideThumbnailSelect_Storyboard") as Storyboard;
-                } else {
-                    storyboard = this.FindResource("v2110_hideThumbnailSelect_NoAnimation_Storyboard") as Storyboard;
-                }
-            }
-
-            if (storyboard != null) {
-                storyboard.Completed -= new EventHandler(this.ShowThumbnailSelect_Completed);
-                storyboard.Completed += new EventHandler(this.ShowThumbnailSelect_Completed);
-                storyboard.Begin(this);
-                this.v_DetailPane.ShowThumbnailDetailSelect(showFlg, animationFlg);
-            }
-        }
-
-        /// <summary>
-        /// サムネイル選択ビジュアル表示アニメーション完了
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(this)</param>
-        /// <param name="e">イベント引数</param>
-        private void ShowThumbnailSelect_Completed(object sender, EventArgs e)
-        {
-            if (this.CompletedShowThumbnailSelect != null) {
-                this.CompletedShowThumbnailSelect(this, e);
-            }
-        }
-        #endregion
-
-
-        #region [責務] 詳細ペイン表示アニメーション
-        /// <summary>
-        /// 詳細ペイン表示アニメーション
-        /// </summary>
-        /// <param name="showFlg">
-        /// true: 詳細ペイン表示開始
-        /// false: 詳細ペイン非表示開始
-        /// </param>
-        /// <param name="animationFlg">
-        /// true: 詳細ペインアニメーションあり
-        /// false: 詳細ペインアニメーションなし
-        /// </param>
-        private void ShowDetailPane(Boolean showFlg, Boolean animationFlg)
-        {
-            Storyboard storyboard;
-            if (showFlg) {
-                if (animationFlg) {
-                    storyboard = this.FindResource("v2110_showThumbnailDetail_Storyboard") as Storyboard;
-                } else {
-                    storyboard = this.FindResource("v2110_showThumbnailDetail_NoAnimation_Storyboard") as Storyboard;
-                }
-            } else {
-                if (animationFlg) {
-                    storyboard = this.FindResource("v2110_hideThumbnailDetail_Storyboard") as Storyboard;
-                } else {
-                    storyboard = this.FindResource("v2110_hideThumbnailDetail_NoAnimation_Storyboard") as Storyboard;
-                }
-            }
-
-            if (storyboard != null) {
-                storyboard.Completed -= new EventHandler(this.ShowDetailPane_Completed);
-                storyboard.Completed += new EventHandler(this.ShowDetailPane_Completed);
-                storyboard.Begin(this);
-            }
-        }
-
-        /// <summary>
-        /// 詳細ペイン表示アニメーション完了
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(this)</param>
-        /// <param name="e">イベント引数</param>
-        private void ShowDetailPane_Completed(object sender, EventArgs e)
-        {
-            if (this.CompletedShowDetailPane != null) {
-                this.CompletedShowDetailPane(this, e);
-            }
-        }
-
-        #endregion
-
-        #region サムネイル追加アニメーション
-        /// <summary>
-        /// サムネイル追加アニメーション
-        /// </summary>
-        public void AddThumbnail()
-        {
-            Storyboard storyboard = this.FindResource("v2110_addThumbnail_Storyboard") as Storyboard;
-
-            if (storyboard != null) {
-                storyboard.Completed -= new EventHandler(this.AddThumbnail_Completed);
-                storyboard.Completed += new EventHandler(this.AddThumbnail_Completed);
-                storyboard.Begin(this);
-            }
-        }
-
-        /// <summary>
-        /// サムネイル追加アニメーション完了
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(this)</param>
-        /// <param name="e">イベント引数</param>
-        private void AddThumbnail_Completed(object sender, EventArgs e)
-        {
-            if (this.CompletedAddThumbnail != null) {
-                this.CompletedAddThumbnail(this, e);
-            }
-        }
-        #endregion
-
-        #region サムネイル削除アニメーション
-        /// <summary>
-        /// サムネイル削除アニメーション
-        /// </summary>
-        public void DeleteThumbnail()
-        {
-            Storyboard storyboard = this.FindResource("v2110_deleteThumbnail_Storyboard") as Storyboard;
-
-            if (storyboard != null) {
-                storyboard.Completed -= new EventHandler(this.DeleteThumbnail_Completed);
-                storyboard.Completed += new EventHandler(this.DeleteThumbnail_Completed);
-                storyboard.Begin(this);
-            }
-        }
-
-        /// <summary>
-        /// サムネイル削除アニメーション完了
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト(this)</param>
-        /// <param name="e">イベント引数</param>
-        private void DeleteThumbnail_Completed(object sender, EventArgs e)
-        {
-            if (this.CompletedDeleteThumbnail != null) {
-                this.CompletedDeleteThumbnail(this, e);
-            }
-        }
-        #endregion
-        
-        /// <summary>
-        /// サムネイルの大きさを調整する
-        /// </summary>
-        /// <param name="thumbnailWidth">サムネイルの幅</param>
-        /// <param name="thumbnailHeight">サムネイルの高さ</param>
-        public void SetThumbnailImageScale(double thumbnailWidth, double thumbnailHeight)
-        {
-            v_ThumbnailPane.v_ThumbnailImage.Width  = thumbnailWidth;
-            v_ThumbnailPane.v_ThumbnailImage.Height = thumbnailHeight;
-        }
-
-
-
-        /// <summary>
-        /// ウィンドウロード完了時処理
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト</param>
-        /// <param name="e">イベント引数</param>
-        private void CameraToPCThumbnail_Loaded(object sender, RoutedEventArgs e)
-        {
-            this.v_ThumbnailPane.FileName = this.v_DetailPane.v_FileNameLabel.Text;
-            this.v_ThumbnailPane.PhotographDate = this.v_DetailPane.v_PhotographDateLabel.Text;
-        }
-
-
-
-        #region ハンドラの責務
-        /// <summary>
-        /// サムネイル領域でマウス左ボタンが押下されたときに発生するイベント
-        /// (ハンドラの責務を達成するため、イベントを起票する)
-        /// </summary>
-        /// <param name="sender">送信元オブジェクト</param>
-        /// <param name="e">イベント引数</param>
-        private void OrganizeImagesThumbnail_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            if (this.Selected != null) {
-                this.Selected(this, e);
-            }
-        }
-        #endregion
-
-        /// <summary>
-        /// サムネイル表示モード変更
-        /// </summary>
-        /// <param name="viewMode">表示モード</param>
-        /// <param name="animationFlg">true: アニメーション付き false: アニメーション無し</param>
-        public void ChangeThumbnailView(MODE viewMode,bool animationFlg)
-        {
-            this.m_viewMode = viewMode;
-            switch (m_viewMode)
+            if (animationFlg)
             {
-                case MODE.NORMAL: 
-                    this.ShowDetailPane(false, animationFlg);
+                this.m_rotateStoryboard = this.FindResource("rotateThumbnailImage_Storyboard") as Storyboard;
+                doubleKeyFrame = ((DoubleAnimationUsingKeyFrames)this.m_rotateStoryboard.Children[0]).KeyFrames[0];
+            }
+            else
+            {
+                this.m_rotateStoryboard = this.FindResource("rotateThumbnailImage_NoAnimation_Storyboard") as Storyboard;
+                doubleKeyFrame = ((DoubleAnimationUsingKeyFrames)this.m_rotateStoryboard.Children[0]).KeyFrames[0];
+            }
+                if (this.m_rotateStoryboard != null)
+                {
+                    this.m_rotateAngle = angle;
+                    doubleKeyFrame.Value = angle;
+                    // 回転が完了したら、発行するイベント　
+                    this.m_rotateStoryboard.Completed += new EventHandler(this.RotateThumbnail_Completed);
+                    this.m_rotateStoryboard.Begin(this);
+                    this.RotateThumbnailShadow(angle);
+                }
+        }
+
+        /// <summary>
+        /// サムネイル画像の回転が完了したら発行する
+        /// </summary>
+        /// <param name="sender">イベント発行元</param>
+        /// <param name="e">イベント引数</param>
+        private void RotateThumbnail_Completed(object sender, EventArgs e)
+        {
+            this.m_rotateStoryboard.Completed -= new EventHandler(this.RotateThumbnail_Completed);
+
+            if (CompletedRotateThumbnail != null)
+            {
+                CompletedRotateThumbnail(this, e);
+            }
+        }
+
+        #endregion
+
+        #region private メソッド
+
+        /// <summary>
+        /// サムネイル画像の影を回転させる
+        /// </summary>
+        /// <param name="angle">回転角</param>
+        private void RotateThumbnailShadow(double angle)
+        {
+            int thumbnailImageRotate = 0;
+            Storyboard showStoryboard = null;
+            Storyboard hideStoryboard = null;
+
+            thumbnailImageRotate = (int)(angle / 90 % 4);
+            switch (thumbnailImageRotate)
+            {
+                case 0:
+                    showStoryboard = this.m_showRightBottomShadowStoryboard;
+                    hideStoryboard = this.m_hideRightBottomShadowStoryboard;
                     break;
-                case MODE.DETAIL:
-                    this.ShowDetailPane(true, animationFlg);
+                case 1:
+                    showStoryboard = this.m_showRightTopShadowStoryboard;
+                    hideStoryboard = this.m_hideRightTopShadowStoryboard;
+                    break;
+                case 2:
+                    showStoryboard = this.m_showLeftTopShadowStoryboard;
+                    hideStoryboard = this.m_hideLeftTopShadowStoryboard;
+                    break;
+                case 3:
+                    showStoryboard = this.m_showLeftBottomShadowStoryboard;
+                    hideStoryboard = this.m_hideLeftBottomShadowStoryboard;
+                    break;
+                case -1:
+                    showStoryboard = this.m_showLeftBottomShadowStoryboard;
+                    hideStoryboard = this.m_hideLeftBottomShadowStoryboard;
+                    break;
+                case -2:
+                    showStoryboard = this.m_showLeftTopShadowStoryboard;
+                    hideStoryboard = this.m_hideLeftTopShadowStoryboard;
+                    break;
+                case -3:
+                    showStoryboard = this.m_showRightTopShadowStoryboard;
+                    hideStoryboard = this.m_hideRightTopShadowStoryboard;
                     break;
             }
-        }
 
-        /// <summary>
-        /// 画像データ設定
-        /// </summary>
-        /// <param name="imageData">画像データ</param>
-        public void SetImageData(PictureData imageData)
-        {
-            this.m_imageData = imageData;
-        }
-
-        private void RefreshTooltip()
-        {
-            this.v_ThumbnailPane.FileName = this.v_DetailPane.v_FileNameLabel.Text;
-            this.v_ThumbnailPane.PhotographDate = this.v_DetailPane.v_PhotographDateLabel.Text;
-        }
-
-        #region 表示制御
-        /// <summary>
-        /// コントロールを表示するメソッド。
-        /// ビューの深度を一番上に持ってくるのは親側で制御する。
-        /// 別スレッドで処理を表示などを行うとビューが深度を無視して、表示してしまうので・・・(内部処理は、吸収するようには無理なようだ・・・)
-        /// </summary>
-        public void Show()
-        {
-            Storyboard sb = this.FindResource("v2110_showThumbnail_Storyboard") as Storyboard;
-            if (sb != null)
+            if (showStoryboard != null)
             {
-                if (this.ShowCompleted != null)
-                {
-                    sb.Completed -= new EventHandler(this.ShowStoryboard_Completed);
-                    sb.Completed += new EventHandler(this.ShowStoryboard_Completed);
-                }
-                sb.Begin(this);
+                showStoryboard.Begin(this);
             }
-        }
 
-        /// <summary>
-        /// コントロールを非表示にするメソッド
-        /// </summary>
-        public void Hide()
-        {
-            Storyboard sb = this.FindResource("v2110_hideThumbnail_Storyboard") as Storyboard;
-            if (sb != null)
+            if (this.m_shadowStoryboard != null && hideStoryboard.Name != this.m_shadowStoryboard.Name)
             {
-                if (this.HideCompleted != null)
-                {
-                    sb.Completed -= new EventHandler(this.HideStoryboard_Completed);
-                    sb.Completed += new EventHandler(this.HideStoryboard_Completed);
-                }
-                sb.Begin(this);
+                this.m_shadowStoryboard.Begin(this);
             }
+            this.m_shadowStoryboard = hideStoryboard;
         }
 
         /// <summary>
-        /// コンポーネント表示完了イベント
+        /// サムネイル画像のファイルパスをセットする
         /// </summary>
-        public event EventHandler ShowCompleted;
-
-        /// <summary>
-        /// コンポーネント非表示完了イベント
-        /// </summary>
-        public event EventHandler HideCompleted;
-
-        /// <summary>
-        /// 表示アニメーション完了
-        /// </summary>
-        private void ShowStoryboard_Completed(object sender, EventArgs e)
+        /// <param name="imageFilePath">サムネイル表示する画像のファイルパス</param>
+        public void SetImageFilePath(string imageFilePath)
         {
-            if (this.ShowCompleted != null)
-            {
-                this.ShowCompleted(sender, e);
-            }
+            BitmapImage bitmapImage = new BitmapImage();
+
+            this.m_imageFilePath = imageFilePath;
+            bitmapImage.UriSource = new Uri(this.m_imageFilePath, UriKind.Absolute);
+            this.v_ThumbnailImage.Source = bitmapImage;
         }
 
         /// <summary>
-        /// 非表示アニメーション完了
+        /// サムネイル画像の回転時のサイズ補正を取得する
         /// </summary>
-        private void HideStoryboard_Completed(object sender, EventArgs e)
-        {
-            if (this.HideCompleted != null)
-            {
-                this.HideCompleted(sender, e);
-            }
-        }
-
-        /// <summary>
-        /// サムネイルペインのサイズ取得
-        /// </summary>
-        /// <param name="size">
-        /// 出力：サムネイルペインのサイズ
-        /// </param>
+        /// <param name="size">補正サイズ</param>
         public void GetThumbAdjustSize(out Size size)
         {
-            v_ThumbnailPane.GetThumbAdjustSize(out size);
+            size = new Size(0, 0);
+            if (this.v_ThumbnailImageHeightAdjustRectangle.Visibility == Visibility.Visible)
+            {
+                size.Width = this.v_ThumbnailImageHeightAdjustRectangle.ActualWidth;
+                size.Height = this.v_ThumbnailImageHeightAdjustRectangle.ActualHeight;
+            }
+            else
+            {
+                size.Width = this.v_ThumbnailImageWidthAdjustRectangle.ActualWidth;
+                size.Height = this.v_ThumbnailImageWidthAdjustRectangle.ActualHeight;
+            }
         }
 
         /// <summary>
-        /// サムネイルペインのサイズ設定
+        /// サムネイル画像の回転時のサイズ補正をセットする
         /// </summary>
-        /// <param name="size">
-        /// 入力：サムネイルペインのサイズ
-        /// </param>
+        /// <param name="size">補正サイズ</param>
         public void SetThumbAdjustSize(Size size)
         {
-            v_ThumbnailPane.SetThumbAdjustSize(size);
+            if (this.v_ThumbnailImageHeightAdjustRectangle.Visibility == Visibility.Visible)
+            {
+                v_ThumbnailImageHeightAdjustRectangle.Width = size.Width;
+                v_ThumbnailImageHeightAdjustRectangle.Height = size.Height;
+            }
+            else
+            {
+                v_ThumbnailImageWidthAdjustRectangle.Width = size.Width;
+                v_ThumbnailImageWidthAdjustRectangle.Height = size.Height;
+            }
         }
+        #endregion
+
+        #region private フィールド
+
+        /// <summary>
+        /// 回転角
+        /// </summary>
+        private double m_rotateAngle = 0.0;
+        /// <summary>
+        /// 画像ファイルパス
+        /// </summary>
+        private string m_imageFilePath;
+        /// <summary>
+        /// 撮影日
+        /// </summary>
+        private string m_photographDate;
+        /// <summary>
+        /// ファイル名
+        /// </summary> 
+        private string m_fileName;
+
+        /// <summary>
+        /// サムネイル回転ストーリーボード
+        /// </summary>
+        private Storyboard m_rotateStoryboard = null;
+
+        /// <summary>
+        /// サムネイル画像に影を付けるストーリーボード
+        /// </summary>
+        private Storyboard m_shadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル右下画像に影を付けるストーリーボード
+        /// </summary>
+        private Storyboard m_showRightBottomShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル右下画像の影を削除するストーリーボード
+        /// </summary>
+        private Storyboard m_hideRightBottomShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル右上画像に影を付けるストーリーボード
+        /// </summary>
+        private Storyboard m_showRightTopShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル右上画像の影を削除するストーリーボード
+        /// </summary>
+        private Storyboard m_hideRightTopShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル左上画像に影を付けるストーリーボード
+        /// </summary>
+        private Storyboard m_showLeftTopShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル左上画像の影を削除するストーリーボード
+        /// </summary>
+        private Storyboard m_hideLeftTopShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル左下画像に影を付けるストーリーボード
+        /// </summary>
+        private Storyboard m_showLeftBottomShadowStoryboard = null;
+
+        /// <summary>
+        /// サムネイル左下画像の影を削除するストーリーボード
+        /// </summary>
+        private Storyboard m_hideLeftBottomShadowStoryboard = null;
+
+
+        /// <summary>
+        /// サムネイルのアイコン
+        /// </summary>
+        public enum THUMBNAIL_ICON
+        {
+            /// <summary>
+            /// DPOF
+            /// </summary>
+            DPOF = 0,
+            /// <summary>
+            /// 保護
+            /// </summary>
+            PROTECT,
+            /// <summary>
+            /// 未転送
+            /// </summary>
+            UNTRANSFER,
+            /// <summary>
+            /// 縮小
+            /// </summary>
+            REDUCTION,
+            /// <summary>
+            /// 楽曲
+            /// </summary>
+            MUSIC,
+            /// <summary>
+            /// 動画
+            /// </summary>
+            MOVIE,
+            /// <summary>
+            /// RAW
+            /// </summary>
+            RAW,
+            /// <summary>
+            /// RAW+JPEG
+            /// </summary>
+            RAWJPEG,
+            /// <summary>
+            /// パノラマ
+            /// </summary>
+            STITCH,
+            /// <summary>
+            /// 子画像
+            /// </summary>
+            CANNOT,
+            /// <summary>
+            /// ハイスピードバスト連写
+            /// </summary>
+            HIGH_SPEED,
+            /// <summary>
+            /// ムービーダイジェスト
+            /// </summary>
+            MOVIE_DIGEST,
+        };
         #endregion
     }
 }
