@@ -140,7 +140,7 @@ namespace CA301UI
                         // An unsupported device stops startup before the splash appears. This
                         // error ID has its own message in _BootError.
                         if (!(carpManager.IsSupportDevice) )
-                        { //for #1519 2010/07/30
+                        {
 							uiErr.SetError(ErrorComponentID.UI, UIErrorID.ERROR_LAUNCH_NOT_SUPPORTED);
                             boolErr = true;
                         }

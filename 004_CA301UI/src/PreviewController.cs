@@ -968,7 +968,6 @@ namespace CA301UI
             if (previewExifInfo.DataInfo.IconInfo.fileType == FileKindType.HighSpeedMovie)
                 iconStatus.Add(ThumbnailPane.THUMBNAIL_ICON.HIGH_SPEED);
             if (previewExifInfo.DataInfo.IconInfo.fileType == FileKindType.MovieDigest)
-                //<M0002>
                 iconStatus.Add(ThumbnailPane.THUMBNAIL_ICON.MOVIE_DIGEST);
 
             m_ThumbnailPane.SetThumbnailIcon(iconStatus);
@@ -1231,7 +1230,6 @@ namespace CA301UI
             m_IconControls.ImageRaw.Visibility = Visibility.Hidden;
             m_IconControls.ImageMovie.Visibility = Visibility.Hidden;
             m_IconControls.ImageHighSpeedMovie.Visibility = Visibility.Hidden;
-            //<M0002>
             m_IconControls.ImageMovieDigest.Visibility = Visibility.Hidden;
             m_IconControls.ImageRawJpg.Visibility = Visibility.Hidden;
             switch (dataInfo.IconInfo.fileType)
@@ -1248,7 +1246,6 @@ namespace CA301UI
                 case FileKindType.HighSpeedMovie:
                     m_IconControls.ImageHighSpeedMovie.Visibility = Visibility.Visible;
                     break;
-                //<M0002>
                 case FileKindType.MovieDigest:
                     m_IconControls.ImageMovieDigest.Visibility = Visibility.Visible;
                     break;
@@ -2612,7 +2609,6 @@ namespace CA301UI
             m_IconControls.ImageRaw.Visibility = Visibility.Hidden;
             m_IconControls.ImageMovie.Visibility = Visibility.Hidden;
             m_IconControls.ImageHighSpeedMovie.Visibility = Visibility.Hidden;
-            //<M0002>
             m_IconControls.ImageMovieDigest.Visibility = Visibility.Hidden;
             m_IconControls.ImageRawJpg.Visibility = Visibility.Hidden;
 

@@ -99,7 +99,7 @@ namespace CA301UI.Menu.Controller
                         CA301UI.Menu.View.V0200_MenuView view = (CA301UI.Menu.View.V0200_MenuView)m_nextView;
                         view.UpdateMenuHeaderInfo();	// ヘッダ部(日時、電池残量、記録先)の更新
                         view._UpdateSmallCamInfo();		// 小カメラ表示の更新
-                        view._UpdateToolMenu();			// #860 ツールメニュー(環境設定等)の更新
+                        view._UpdateToolMenu();			// ツールメニュー(環境設定等)の更新
                         if (this.TransOrganizeImagesViewEventHandler != null)
                         {
                             view.SelectedOrganizeImageViewButton += TransOrganizeImagesViewEventHandler;
