@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Uploader.Tests
 {
-	/// <summary>Issue 4: the rules the jobs rest on, through the main window's own checks.</summary>
+	/// <summary>The rules the jobs rest on, through the main window's own checks.</summary>
 	public class RuleTests
 	{
 		private const string MAIN = "MainWindow";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Uploader.Tests
 {
-	/// <summary>Issue 3: the ways the uploader starts, through its own Main.</summary>
+	/// <summary>The ways the uploader starts, through its own Main.</summary>
 	public class StartTests
 	{
 		[Fact]

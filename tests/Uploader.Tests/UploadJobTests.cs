@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Uploader.Tests
 {
-	/// <summary>Issue 4: adding, editing, signing in and uploading, through the main window's own handlers.</summary>
+	/// <summary>Adding, editing, signing in and uploading, through the main window's own handlers.</summary>
 	public class UploadJobTests
 	{
 		private const string MAIN = "MainWindow";
