@@ -498,10 +498,6 @@ namespace CA301UI.Common.Controls
             if (e.Key == Key.Left)
             {// 1つ前へ
                 index = (index > 0) ? index - 1 : 0;
-                if (index < 0)
-                {
-                    index = 0;
-                }
             }
             else if (e.Key == Key.Right)
             {// 1つ先へ
