@@ -399,7 +399,7 @@ namespace CA301UI.CameraSetting.Controller
             // Each camera format allows its own bit depths and rates.
             // myCam_FORMAT_ID_WAV_8BIT_8k_MONO takes 8-bit at 11025 or 8000 Hz.
             // myCam_FORMAT_ID_OGG takes that or 16-bit at 44100 or 22050 Hz.
-            // myCam_FORMAT_ID_WAV_16BIT_22_05k_MONO takes only 8-bit at 11025 Hz.
+            // myCam_FORMAT_ID_WAV_16BIT_22_05k_MONO takes 8-bit at 11025 Hz or 16-bit at 22050 Hz.
             // myCam_FORMAT_ID_WAV_PCM_MONO takes 8-bit at 11025 Hz or 16-bit at 44100 or 22050 Hz.
             // Any other ID is rejected.
             switch (formatID)
@@ -451,6 +451,15 @@ namespace CA301UI.CameraSetting.Controller
                     if (wf.wBitsPerSample == 8)
                     {
                         if (wf.nSamplesPerSec != 11025)
+                        {
+                            this._mmioClose(hmmio);
+                            retVal = MMIOERR.MMIOERR_BAD_FORMAT;
+                            return retVal;
+                        }
+                    }
+                    else if (wf.wBitsPerSample == 16)
+                    {
+                        if (wf.nSamplesPerSec != 22050)
                         {
                             this._mmioClose(hmmio);
                             retVal = MMIOERR.MMIOERR_BAD_FORMAT;
